@@ -37,6 +37,7 @@ public class SDKBundleManager : MonoBehaviour
 
         //init fba activation
         fbManager.CheckActivation();
+        tenjinManager.SetApiKey("YOUR_TENJIN_API_KEY");
     }
 
     private void Start()
