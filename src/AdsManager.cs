@@ -28,18 +28,50 @@ public class AdsManager  {
     //***************** INITIALIZING *********************
     private void InitializeMoPub(string adUnit)
     {
+        MoPubManager.OnSdkInitializedEvent += SDKInitialized;
+
+        MoPubManager.OnAdLoadedEvent += OnAdLoaded;
+        MoPubManager.OnAdFailedEvent += OnAdFailed;
+        MoPubManager.OnAdClickedEvent += OnAdClicked;
+        MoPubManager.OnAdExpandedEvent += OnAdExpanded;
+        MoPubManager.OnAdCollapsedEvent += OnAdCollapsed;
+
+        MoPubManager.OnInterstitialLoadedEvent += OnInterLoaded;
+        MoPubManager.OnInterstitialFailedEvent += OnInterFailedLoading;
+        MoPubManager.OnInterstitialExpiredEvent += OnInterExpired;
+        MoPubManager.OnInterstitialShownEvent += OnInterShown;
+        MoPubManager.OnInterstitialDismissedEvent += OnInterDismissed;
+        MoPubManager.OnInterstitialClickedEvent += OnInterClicked;
+
+        MoPubManager.OnRewardedVideoLoadedEvent += OnRewardedVideoLoaded;
+        MoPubManager.OnRewardedVideoFailedEvent += OnRewardedVideoFailed;
+        MoPubManager.OnRewardedVideoExpiredEvent += OnRewardedVideoExpired;
+        MoPubManager.OnRewardedVideoShownEvent += OnRewardedVideoShown;
+        MoPubManager.OnRewardedVideoFailedToPlayEvent += OnRewardedVideoFailedToPlay;
+        MoPubManager.OnRewardedVideoReceivedRewardEvent += OnRewardedVideoReceivedReward;
+        MoPubManager.OnRewardedVideoClosedEvent += OnRewardedVideoClosed;
+        MoPubManager.OnRewardedVideoLeavingApplicationEvent += OnRewardedVideoLeavingApplication;
+
+        MoPubAndroid.InitializeSdk(adUnit);
     }
 
     private void LoadInterstitialsUnits(string[] interUnits)
     {
+        RefreshInterstitialsUnits();
     }
 
     private void LoadBannerUnits(string[] bannerUnits)
     {
+        for (int i = 0; i < bannerUnits.Length; ++i)
+        {
+            if (bannerUnits[i] != string.Empty)
+                CreateBanner(bannerUnits[i], MoPubBase.AdPosition.BottomCenter);
+        }
     }
 
     private void LoadRVUnits(string[] rvUnits)
     {
+        RefreshRVsUnits();
     }
     #endregion
 
@@ -90,6 +122,12 @@ public class AdsManager  {
     //*************************** PUBLIC METHODS ********************************
     public void InitializeAdsWith(string[] interstitials, string[] banners, string[] rvs, bool networksTest = false)
     {
+        InterstitialsUnits = interstitials;
+        BannersUnits = banners;
+        RVsUnits = rvs;
+        this.networksTest = networksTest;
+
+        InitializeMoPub(rvs[0]);
     }
 
     /// <summary>
@@ -165,7 +203,9 @@ public class AdsManager  {
     #region PUBLIC METHODS
     public bool ShowBanner(string placementId, MoPubBase.AdPosition adPosition)
     {
-        return (false);
+        CreateBanner(placementId, adPosition);
+        MoPubAndroid.ShowBanner(placementId, true);
+        return (true);
     }
     #endregion
 
@@ -214,7 +254,12 @@ public class AdsManager  {
     #region PUBLIC METHODS
     public bool ShowInterstitial(string placementId)
     {
-        return (false);
+        RequestInterstitial(placementId);
+        if (!IsUnitReady(placementId, InterstitialsReadyUnits))
+            return (false);
+
+        MoPubAndroid.ShowInterstitialAd(placementId);
+        return (true);
     }
     #endregion
 
@@ -313,7 +358,12 @@ public class AdsManager  {
     #region PUBLIC METHODS
     public bool ShowRewardedVideo(string placementId)
     {
-        return (false);
+        RequestRV(placementId);
+        if (!IsUnitReady(placementId, RVsReadyUnits))
+            return (false);
+
+        MoPubAndroid.ShowRewardedVideo(placementId);
+        return (true);
     }
     #endregion
 

@@ -131,10 +131,22 @@ public class AdvertisementManager : MonoBehaviour
 	#region Reward Base Ad
 	public void ShowReward(string mod)
 	{
+		modeString = mod;
+		ShowRewardBaseAd();
 	}
 
+	/// <summary>
+	/// The game pauses while the video plays, and no interstitial follows it for GPJSON's interval.
+	/// </summary>
 	private void ShowRewardBaseAd()
 	{
+		if(!GPJSON._Instance.rewardedVideoCanShow)
+			return;
+
+		interstitialCheck = GPJSON._Instance.time_interval_after_rewarded_video;
+		Time.timeScale = 0;
+		InterstetialTimeManage(true);
+		ShowRewardedVideo();
 	}
 
 	public bool IsRewardedLoaded()
@@ -147,7 +159,7 @@ public class AdvertisementManager : MonoBehaviour
 	#region RewardPopup
 	private void ShowRewardedVideo()
 	{
-		
+		PreloadOrShowRewardedInterstitial();
 	}
 
 	/// <summary>
@@ -221,12 +233,37 @@ public class AdvertisementManager : MonoBehaviour
 	#endregion
 
 	#region ShowInterstitial
+	/// <summary>
+	/// Shows only when GPJSON allows it, once the first delay has passed and the time since the
+	/// last interstitial or rewarded video has run out; the game pauses while it shows.
+	/// </summary>
 	public void ShowInterstitialAd()
 	{
+		if(!GPJSON._Instance.interstitialCanShow || !interstitialIsReady || interstitialCheck > 0 || Time.time < GPJSON._Instance.time_delay_before_first_interstitial)
+			return;
+
+		interstitialCheck = GPJSON._Instance.frequency;
+		Time.timeScale = 0;
+		InterstetialTimeManage(true);
+		if(!SDKBundleManager.Instance.adsManager.ShowInterstitial(_interstitialAdUnits [ 0 ]))
+		{
+			Time.timeScale = 1;
+			InterstetialTimeManage(false);
+		}
 	}
 
+	/// <summary>
+	/// Pauses the power-ups while an ad shows; when it ends, their shared start time moves on by
+	/// the time the ad took, so the ad does not eat into them.
+	/// </summary>
 	private void InterstetialTimeManage(bool start)
 	{
+		if(start)
+			tmpInterTime = DateTime.Now;
+		else if(PowerUpsHandler._Instance.inInterstitial)
+			PowerUpsHandler._Instance.powerUpsStartTime += DateTime.Now - tmpInterTime;
+
+		PowerUpsHandler._Instance.inInterstitial = start;
 	}
 	#endregion
 

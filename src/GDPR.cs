@@ -115,6 +115,7 @@ public class GDPR : MonoBehaviour
 
     public void OpenURL()
     {
+        Application.OpenURL("https://privacy.example/");
     }
 
     /// <summary>

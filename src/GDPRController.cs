@@ -94,6 +94,7 @@ public class GDPRController : MonoBehaviour
 
     public void OpenPrivacyLink()
     {
+        Application.OpenURL("https://privacy.example/");
     }
 
     public void SetClickCallback(UnityAction behaviour)

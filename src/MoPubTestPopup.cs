@@ -72,6 +72,7 @@ public class MoPubTestPopup : MonoBehaviour
     //At start
     private void Start()
     {
+        ReloadNetworksId();
     }
 
     /// <summary>

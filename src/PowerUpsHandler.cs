@@ -638,6 +638,7 @@ public class PowerUpsHandler : MonoBehaviour
 	public void ShowPowerUpButton()
 	{		
 		// powerNumber starts at -1, so before any offer nothing is shown.
+		buttonShows = powerNumber >= 0;
 		switch (powerNumber) 
 		{
 		case 0: furryButton.SetActive (true); break;

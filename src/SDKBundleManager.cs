@@ -50,6 +50,8 @@ public class SDKBundleManager : MonoBehaviour
         }
         else
         {
+            // The consent click grants the networks; GDPRController itself loads the game.
+            gdprInstance.SetClickCallback(() => { adsManager.GrantGDPR(); tenjinManager.GrantGDPR(); });
             gdprInstance.ShowGDPR();
         }
     }

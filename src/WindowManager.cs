@@ -123,6 +123,9 @@ public class WindowManager : MonoBehaviour
 	/// </summary>
 	public void ShowFurryPanel()
 	{
+		// Pressing an offer takes it off, so the offer countdown runs again.
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("furry");
@@ -142,6 +145,9 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowAllShotPanel()
 	{
+		// Pressing an offer takes it off, so the offer countdown runs again.
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("rage");
@@ -194,6 +200,9 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowNuclearPanel()
 	{
+		// Pressing an offer takes it off, so the offer countdown runs again.
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("nuclear");
@@ -213,6 +222,9 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowNoReloadPanel()
 	{
+		// Pressing an offer takes it off, so the offer countdown runs again.
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("noMercy");
@@ -268,6 +280,9 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowGiftPanelButton()
 	{
+		// Pressing an offer takes it off, so the offer countdown runs again.
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("bonus");
@@ -415,6 +430,7 @@ public class WindowManager : MonoBehaviour
 
 	public void OpenURL()
 	{
+		Application.OpenURL("https://privacy.example/");
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the MoPub ads SDK (MoPubManager, MoPubAndroid, MoPubBase, Version): no network and
-// no ad. Each requested unit loads at once (unless noFill is set), and showing a loaded unit
+// no ad. Each requested unit loads at once (unless noFill is set: then it fails on the next
+// frame, as a network answer would), and showing a loaded unit
 // raises the events a real ad would: interstitial shown then dismissed; rewarded video shown,
 // reward, closed. The project's own code decides everything else.
 using System;
@@ -33,7 +34,7 @@ public static class MoPubManager
     internal static void SdkInitialized(string unit) { OnSdkInitializedEvent?.Invoke(unit); }
     internal static void AdLoaded(string unit) { OnAdLoadedEvent?.Invoke(unit, 50f); }
     internal static void InterstitialLoaded(string unit) { OnInterstitialLoadedEvent?.Invoke(unit); }
-    internal static void InterstitialFailed(string unit) { OnInterstitialFailedEvent?.Invoke(unit, "NO_FILL"); }
+    internal static void InterstitialFailed(string unit) { Engine.Later(() => OnInterstitialFailedEvent?.Invoke(unit, "NO_FILL")); }
 
     internal static void InterstitialShown(string unit)
     {
@@ -42,7 +43,7 @@ public static class MoPubManager
     }
 
     internal static void RewardedVideoLoaded(string unit) { OnRewardedVideoLoadedEvent?.Invoke(unit); }
-    internal static void RewardedVideoFailed(string unit) { OnRewardedVideoFailedEvent?.Invoke(unit, "NO_FILL"); }
+    internal static void RewardedVideoFailed(string unit) { Engine.Later(() => OnRewardedVideoFailedEvent?.Invoke(unit, "NO_FILL")); }
 
     internal static void RewardedVideoShown(string unit)
     {
