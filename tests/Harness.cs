@@ -18,7 +18,7 @@ public sealed class Play : IDisposable
     public readonly string Folder;
     public readonly List<string> Log = new List<string>();
 
-    public Play(string folder = null, string culture = "en-US", Action<string> beforeStart = null)
+    public Play(string folder = null, string culture = "en-US", Action<string> beforeStart = null, string remoteRoot = null)
     {
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "gunidle-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
@@ -26,7 +26,7 @@ public sealed class Play : IDisposable
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(culture);
         ResetStatics();
         Engine.log = Log.Add;
-        GameHost.Start(Folder);
+        GameHost.Start(Folder, remoteRoot);
     }
 
     private static readonly List<KeyValuePair<FieldInfo, object>> firstValues = new List<KeyValuePair<FieldInfo, object>>();
