@@ -113,15 +113,19 @@ public static class Scenes
             "nameAndLevel:upgradePanel", "prestigeHolder:upgradePanel", "prestigeNumber:prestigeHolder");
         settings.transform.SetParent(windows.settingPanel.transform, false);
         Fill(settings);
-        Hide(windows.furryModePanel, windows.noReloadModePanel, windows.allShotPanel, windows.settingPanel, windows.pushNotifPanel, windows.nuclearPanel,
-            windows.ratePanel, windows.double15minPanel, windows.exitPanel, windows.rvBonusPanel, windows.GDPRPanel, windows.giftPanel, windows.timePanel,
-            windows.upgradePanel);
+        GameObject[] panels = { windows.furryModePanel, windows.noReloadModePanel, windows.allShotPanel, windows.settingPanel, windows.pushNotifPanel,
+            windows.nuclearPanel, windows.ratePanel, windows.double15minPanel, windows.exitPanel, windows.rvBonusPanel, windows.GDPRPanel, windows.giftPanel,
+            windows.timePanel, windows.upgradePanel };
+        Titled(panels);
+        Hide(panels);
 
         AdvertisementManager ads = New<AdvertisementManager>("AdvertisementManager");
         PowerUpsHandler powerUps = New<PowerUpsHandler>("PowerUpsHandler");
         Fill(powerUps, "doubleBtn:doubleHolder", "doubleTimer:doubleHolder", "doubleTimerTxt:doubleTimer");
         Hide(powerUps.furryButton, powerUps.dollarButton, powerUps.noReloadButton, powerUps.allShotButton, powerUps.nuclearButton, powerUps.doubleTimer,
             powerUps.redScreen, powerUps.furryShowTime.gameObject, powerUps.noReloadShowTime.gameObject, powerUps.allShotShowTime.gameObject, powerUps.nuclearShowTime.gameObject);
+
+        Titled(powerUps.furryButton, powerUps.dollarButton, powerUps.noReloadButton, powerUps.allShotButton, powerUps.nuclearButton, powerUps.doubleBtn);
 
         // The power-up offers: each button opens its panel, whose button plays the rewarded video.
         Offer(powerUps.furryButton, windows.furryModePanel, ads, "furry", () => windows.ShowFurryPanel());
@@ -251,6 +255,12 @@ public static class Scenes
     public static T New<T>(string name, Transform parent = null) where T : Component, new()
     {
         return Obj(name, parent).AddComponent<T>();
+    }
+
+    /// <summary>A window or button gets a title naming it, where the art would show what it is.</summary>
+    private static void Titled(params GameObject[] objects)
+    {
+        foreach (GameObject go in objects) New<TextMeshProUGUI>("Title", go.transform).text = go.name;
     }
 
     private static void Hide(params GameObject[] objects)

@@ -296,6 +296,6 @@ public class RewardTests
 
         play.Do("call AdNetworkPopup ClosePopup");
         play.Run(0.1f);
-        Assert.Empty(Engine.Objects.Where(o => o.name == "AdNetworkCell"));
+        Assert.DoesNotContain(Engine.Objects, o => o.name == "AdNetworkCell");
     }
 }
