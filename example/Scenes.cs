@@ -178,7 +178,14 @@ public static class Scenes
         recoil.startScale = Vector3.one;
         recoil.endScale = new Vector3(1.1f, 0.9f, 1);
         recoil.speed = 0.05f;
-        lc.gun.gunAnims = new List<AnimationClass> { recoil };
+        RotatorScript kick = lc.gun.gameObject.AddComponent<RotatorScript>();
+        kick.rotMeasure = 8;
+        kick.speed = 0.05f;
+        ColorScript muzzle = New<SpriteRenderer>("Muzzle", lc.gun.transform).gameObject.AddComponent<ColorScript>();
+        muzzle.startColor = Color.white;
+        muzzle.endColor = new Color(1, 1, 1, 0);
+        muzzle.speed = 0.1f;
+        lc.gun.gunAnims = new List<AnimationClass> { recoil, kick, muzzle };
         Fill(lc.gun);
         lc.doubleGun = new List<Gun>();
         lc.bulletsParticle = New<ParticleSystem>("Bullets", lc.transform);

@@ -254,6 +254,7 @@ public class AdsManager  {
     #region PUBLIC METHODS
     public bool ShowInterstitial(string placementId)
     {
+        // A unit nobody asked for yet (one of the test popup's) is requested first.
         RequestInterstitial(placementId);
         if (!IsUnitReady(placementId, InterstitialsReadyUnits))
             return (false);
@@ -358,6 +359,7 @@ public class AdsManager  {
     #region PUBLIC METHODS
     public bool ShowRewardedVideo(string placementId)
     {
+        // A unit nobody asked for yet (one of the test popup's) is requested first.
         RequestRV(placementId);
         if (!IsUnitReady(placementId, RVsReadyUnits))
             return (false);

@@ -85,6 +85,29 @@ public class GameplayTests
     }
 
     [Fact]
+    public void UpgradesStopAtLevel100AndTheX10OfferNeedsTenLevelsBelowTheCap()
+    {
+        Play play = new Play();
+        LineManager pistol = play.Row("Pistol");
+        GameMaster.levelsInfo[0].reloadLevel = GameMaster.levelsInfo[0].earningLevel = 99;
+        GameMaster.levelsInfo[0].rateLevel = 90;
+        pistol.StartChecking();
+        Give("100000000");
+        play.Do("call Pistol ReloadButton");
+        play.Do("call Pistol EarningButton");
+        play.Do("call Pistol RateButton");
+        Assert.Equal(new[] { "MAX", "MAX" }, new[] { pistol.reloadTxt.text, pistol.priceTxt.text });
+        Assert.False(pistol.multiRateBtn.gameObject.activeSelf);
+        string money = GameMaster.money;
+
+        play.Do("call Pistol ReloadButton");
+        play.Do("call Pistol EarningButton");
+        Assert.Equal(money, GameMaster.money);
+        Assert.Equal(new[] { 91, 100, 100 }, new[] { GameMaster.levelsInfo[0].rateLevel, GameMaster.levelsInfo[0].reloadLevel, GameMaster.levelsInfo[0].earningLevel });
+        Assert.False(pistol.reloadBtn.interactable);
+    }
+
+    [Fact]
     public void TheCombinedButtonBuysRateWithAFreeEarningLevelFromTheUpgradePanel()
     {
         Play play = new Play(beforeStart: dir => File.WriteAllText(Path.Combine(dir, "ABTest_2.dat"),

@@ -92,7 +92,7 @@ public class StartTests
         Directory.CreateDirectory(Path.Combine(root, "ad/ios/app"));
         File.WriteAllText(Path.Combine(root, "ad/ios/app/sri2.json"),
             "{\"ads\":{\"interstitials\":{\"level_up\":[true,30,20,10]},\"rewarded\":{\"all_rewardeds\":[true]}},\"rating\":[3,6,9,60,8]," +
-            "\"ABTest_User_Chance\":[100],\"ab_tests\":{\"enabled\":true," + abTests + "}}");
+            "\"ABTest_User_Chance\":[100],\"ab_tests\":{" + abTests + "}}");
         return new Uri(root).AbsoluteUri;
     }
 
@@ -105,7 +105,7 @@ public class StartTests
     [Fact]
     public void TheWeightedDrawPutsANewPlayerInTheOnlyWeightedGroupOnce()
     {
-        Play play = Drawn("\"InstantRVBonus\":[true,5],\"PonctualLevelUp\":[true,0],\"Reference\":[false,9]");
+        Play play = Drawn("\"enabled\":true,\"InstantRVBonus\":[true,5],\"PonctualLevelUp\":[true,0],\"Reference\":[false,9]");
         play.Run(1);
 
         Assert.True(ABTest_Save._Instance.InstantRVBonus);
@@ -113,12 +113,17 @@ public class StartTests
         Assert.False(ABTest_Save._Instance.reference);
         Assert.Contains("FB event: ABTest_InstantRVBonus", play.Log);
         Assert.Contains("\"setABTest\":true", File.ReadAllText(Path.Combine(play.Folder, "ABTest_2.dat")));
+
+        Play off = Drawn("\"enabled\":false,\"InstantRVBonus\":[true,5]");
+        Assert.False(ABTest_Save._Instance.InstantRVBonus);
+        Assert.DoesNotContain(off.Log, l => l.StartsWith("FB event: ABTest_"));
+        Assert.Contains("\"setABTest\":true", File.ReadAllText(Path.Combine(off.Folder, "ABTest_2.dat")));
     }
 
     [Fact]
     public void TheGunsOrderGroupReordersTheRows()
     {
-        Play play = Drawn("\"GunsOrder\":{\"on\":true,\"weight\":1,\"1st_Order\":[1],\"2nd_Order\":[0]}");
+        Play play = Drawn("\"enabled\":true,\"GunsOrder\":{\"on\":true,\"weight\":1,\"1st_Order\":[1],\"2nd_Order\":[0]}");
         Assert.Equal(1, ABTest_Save._Instance.GunsOrder);
         play.Restart();
 
