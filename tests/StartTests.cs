@@ -178,5 +178,11 @@ public class StartTests
         Assert.Contains("Amplitude event: shelf_bought {number=1}", play.Log);
         Assert.Contains("Tenjin event: 1st_rewarded", play.Log);
         Assert.Contains("Tenjin: opt-in", play.Log);
+
+        play.Do("focus false");
+        Assert.Contains(play.Log, l => l.StartsWith("Amplitude event: session_end {time="));
+        play.Log.Clear();
+        play.Do("focus true");
+        Assert.Equal(new[] { "Tenjin: connect", "Tenjin: connect", "Amplitude event: session_start" }, play.Log.Where(l => !l.StartsWith("ERA")).Take(3));
     }
 }
