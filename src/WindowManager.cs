@@ -118,14 +118,21 @@ public class WindowManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Pressing an offer takes it off, so the offer countdown runs again.
+	/// </summary>
+	private void OfferTaken()
+	{
+		PowerUpsHandler._Instance.allowToCount = true;
+		PowerUpsHandler._Instance.buttonShows = false;
+	}
+
+	/// <summary>
 	/// With InstantRVBonus on, the panel is skipped and the reward video starts straight away. The
 	/// string key names the reward.
 	/// </summary>
 	public void ShowFurryPanel()
 	{
-		// Pressing an offer takes it off, so the offer countdown runs again.
-		PowerUpsHandler._Instance.allowToCount = true;
-		PowerUpsHandler._Instance.buttonShows = false;
+		OfferTaken();
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("furry");
@@ -145,9 +152,7 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowAllShotPanel()
 	{
-		// Pressing an offer takes it off, so the offer countdown runs again.
-		PowerUpsHandler._Instance.allowToCount = true;
-		PowerUpsHandler._Instance.buttonShows = false;
+		OfferTaken();
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("rage");
@@ -200,9 +205,7 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowNuclearPanel()
 	{
-		// Pressing an offer takes it off, so the offer countdown runs again.
-		PowerUpsHandler._Instance.allowToCount = true;
-		PowerUpsHandler._Instance.buttonShows = false;
+		OfferTaken();
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("nuclear");
@@ -222,9 +225,7 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowNoReloadPanel()
 	{
-		// Pressing an offer takes it off, so the offer countdown runs again.
-		PowerUpsHandler._Instance.allowToCount = true;
-		PowerUpsHandler._Instance.buttonShows = false;
+		OfferTaken();
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("noMercy");
@@ -280,9 +281,7 @@ public class WindowManager : MonoBehaviour
 
 	public void ShowGiftPanelButton()
 	{
-		// Pressing an offer takes it off, so the offer countdown runs again.
-		PowerUpsHandler._Instance.allowToCount = true;
-		PowerUpsHandler._Instance.buttonShows = false;
+		OfferTaken();
 		if (ABTest_Save._Instance.InstantRVBonus)
 		{
 			AdvertisementManager._Instance.ShowReward("bonus");
