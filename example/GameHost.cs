@@ -70,9 +70,9 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Calls a method of the named object (a path such as Pistol/Controller works too), as a
+    /// Calls a method of the named object (a path such as Pistol/Unlocked/Controller works too), as a
     /// button's onClick would: on its first component that has it, else on the GameObject; a field
-    /// holding an event (a Button's onClick) is invoked.
+    /// holding an event (a Button's onClick) is invoked, on a Button only while a tap can reach it.
     /// </summary>
     private static void Call(string objectName, string method, string arg, TextWriter output)
     {
@@ -90,7 +90,14 @@ public static class GameHost
                 m.Invoke(target, args);
                 return;
             }
-            if (target.GetType().GetField(method)?.GetValue(target) is UnityEvent e) { e.Invoke(); return; }
+            if (target.GetType().GetField(method)?.GetValue(target) is UnityEvent e)
+            {
+                // A tap reaches only a button on screen that takes taps.
+                if (target is UnityEngine.UI.Button b && !(b.gameObject.activeInHierarchy && b.interactable))
+                    output.WriteLine("button " + objectName + (b.gameObject.activeInHierarchy ? " is not interactable" : " is not on screen"));
+                else e.Invoke();
+                return;
+            }
         }
         output.WriteLine("no method " + method + " on " + objectName);
     }

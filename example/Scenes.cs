@@ -30,7 +30,6 @@ public static class Scenes
 
     private static void BuildSplash()
     {
-        New<GameMaster>("GameMaster");
         // ABTest_3_Save reads ABTest_Save._Instance in its Start, so ABTest_Save starts first.
         New<ABTest_Save>("ABTest_Save");
         New<ABTest_3_Save>("ABTest_3_Save");
@@ -50,6 +49,9 @@ public static class Scenes
 
     private static void BuildGame()
     {
+        // GameMaster loads the save before GameController reads it; in scene 0 its first save
+        // would make every new player look like one who played before.
+        New<GameMaster>("GameMaster");
         New<Camera>("Main Camera");
 
         GameController game = New<GameController>("GameController");
@@ -57,6 +59,7 @@ public static class Scenes
 
         // The top panel, in its old and new looks; the game starts on the old one.
         SettingController settings = New<SettingController>("SettingPanel");
+        List<Button> levelUpButtons = new List<Button>();
         settings.topPanelOld = Obj("TopPanel", null);
         settings.topPanelNew = Obj("TopPanelNew", null, false);
         foreach (bool old in new[] { true, false })
@@ -66,6 +69,7 @@ public static class Scenes
             TextMeshProUGUI money = New<TextMeshProUGUI>("Money", panel), perSec = New<TextMeshProUGUI>("PerSecond", panel), level = New<TextMeshProUGUI>("Level", panel);
             Button levelUp = New<Button>("LevelUpButton", panel);
             levelUp.onClick.AddListener(() => AdvertisementManager._Instance.ShowReward("ponctual"));
+            levelUpButtons.Add(levelUp);
             Image bar = New<Image>("LevelBar", panel);
             if (old)
             {
@@ -95,8 +99,8 @@ public static class Scenes
         lines.perSecTxt = settings.perSecTextOld;
         lines.evenColor = new Color(0.9f, 0.9f, 0.9f);
         lines.oddColor = new Color(0.8f, 0.85f, 0.9f);
-        lines.randomUAButtonPrefab = Engine.Prefab("RandomUAButton", go => { go.AddComponent<UAInvisibleButton>().random = true; go.AddComponent<Button>(); });
-        lines.allOneUAButtonPrefab = Engine.Prefab("AllOneUAButton", go => { go.AddComponent<UAInvisibleButton>(); go.AddComponent<Button>(); });
+        lines.randomUAButtonPrefab = Engine.Prefab("RandomUAButton", go => UAButton(go).random = true);
+        lines.allOneUAButtonPrefab = Engine.Prefab("AllOneUAButton", go => UAButton(go));
 
         // Tutorial wakes before WindowManager, whose Awake shows the current step.
         Tutorial tutorial = New<Tutorial>("Tutorial");
@@ -120,6 +124,9 @@ public static class Scenes
         Hide(panels);
 
         AdvertisementManager ads = New<AdvertisementManager>("AdvertisementManager");
+        ads.buttons.AddRange(levelUpButtons);
+        windows.upgradeBtn.onClick.AddListener(windows.UpgradePressed);
+        windows.resetBtn.onClick.AddListener(() => ads.ShowReward("prestige"));
         PowerUpsHandler powerUps = New<PowerUpsHandler>("PowerUpsHandler");
         Fill(powerUps, "doubleBtn:doubleHolder", "doubleTimer:doubleHolder", "doubleTimerTxt:doubleTimer");
         Hide(powerUps.furryButton, powerUps.dollarButton, powerUps.noReloadButton, powerUps.allShotButton, powerUps.nuclearButton, powerUps.doubleTimer,
@@ -167,21 +174,25 @@ public static class Scenes
         row.AddComponent<Image>();
         LineManager lm = row.AddComponent<LineManager>();
         lm.checker = New<SpriteRenderer>("Checker", row.transform);
+        lm.unLockHolder = Obj("Unlocked", row.transform, false);
 
-        LineController lc = New<LineController>("Controller", row.transform);
+        // The gun runs only once the row is owned, under the holder that StartChecking shows.
+        LineController lc = New<LineController>("Controller", lm.unLockHolder.transform);
         lm.lineControll = lc;
         lc.lManager = lm;
         New<TextMeshPro>("GunName", lc.transform).text = gun;
         lc.gun = New<Gun>("Gun", lc.transform);
         lc.gun.bulletCount = magazine;
+        // Each animation has its own transform: one kills every tween of its transform.
         ScaleScript recoil = lc.gun.gameObject.AddComponent<ScaleScript>();
         recoil.startScale = Vector3.one;
         recoil.endScale = new Vector3(1.1f, 0.9f, 1);
         recoil.speed = 0.05f;
-        RotatorScript kick = lc.gun.gameObject.AddComponent<RotatorScript>();
+        RotatorScript kick = New<RotatorScript>("Barrel", lc.gun.transform);
         kick.rotMeasure = 8;
         kick.speed = 0.05f;
-        ColorScript muzzle = New<SpriteRenderer>("Muzzle", lc.gun.transform).gameObject.AddComponent<ColorScript>();
+        kick.iterationCount = 2;
+        ColorScript muzzle = New<SpriteRenderer>("Muzzle", kick.transform).gameObject.AddComponent<ColorScript>();
         muzzle.startColor = Color.white;
         muzzle.endColor = new Color(1, 1, 1, 0);
         muzzle.speed = 0.1f;
@@ -211,31 +222,41 @@ public static class Scenes
 
         lm.lockHolder = Obj("Locked", row.transform);
         lm.lockBtn = New<Button>("Buy", lm.lockHolder.transform);
+        lm.lockBtn.onClick.AddListener(lm.BuyLine);
         lm.lockText = New<TextMeshPro>("Price", lm.lockHolder.transform);
 
-        lm.unLockHolder = Obj("Unlocked", row.transform, false);
         lm.threeButtonsHolder = Obj("Buttons", lm.unLockHolder.transform);
-        lm.rateBtn = Upgrade("Rate", lm.threeButtonsHolder.transform, out lm.rateTxt, out lm.ratingButtonLevelTxt);
-        lm.reloadBtn = Upgrade("Reload", lm.threeButtonsHolder.transform, out lm.reloadTxt, out lm.reloadingButtonLevelTxt);
-        lm.priceBtn = Upgrade("Earning", lm.threeButtonsHolder.transform, out lm.priceTxt, out lm.earningButtonLevelTxt);
-        lm.multiRateBtn = Upgrade("RateX10", lm.threeButtonsHolder.transform, out lm.multiRateTxt, out _);
-        lm.multiReloadBtn = Upgrade("ReloadX10", lm.threeButtonsHolder.transform, out lm.multiReloadTxt, out _);
-        lm.multiPriceBtn = Upgrade("EarningX10", lm.threeButtonsHolder.transform, out lm.multiPriceTxt, out _);
+        lm.rateBtn = Upgrade("Rate", lm.threeButtonsHolder.transform, out lm.rateTxt, out lm.ratingButtonLevelTxt, () => lm.RateButton());
+        lm.reloadBtn = Upgrade("Reload", lm.threeButtonsHolder.transform, out lm.reloadTxt, out lm.reloadingButtonLevelTxt, () => lm.ReloadButton());
+        lm.priceBtn = Upgrade("Earning", lm.threeButtonsHolder.transform, out lm.priceTxt, out lm.earningButtonLevelTxt, () => lm.EarningButton());
+        lm.multiRateBtn = Upgrade("RateX10", lm.threeButtonsHolder.transform, out lm.multiRateTxt, out _, lm.MultiRateButton);
+        lm.multiReloadBtn = Upgrade("ReloadX10", lm.threeButtonsHolder.transform, out lm.multiReloadTxt, out _, lm.MultiReloadButton);
+        lm.multiPriceBtn = Upgrade("EarningX10", lm.threeButtonsHolder.transform, out lm.multiPriceTxt, out _, lm.MultiEarningButton);
         Hide(lm.multiRateBtn.gameObject, lm.multiReloadBtn.gameObject, lm.multiPriceBtn.gameObject);
 
         lm.upgradeBtnHolder = Obj("Upgrade", lm.unLockHolder.transform, false);
         lm.upgradeBtn = New<Button>("Button", lm.upgradeBtnHolder.transform);
+        lm.upgradeBtn.onClick.AddListener(lm.ShowUpgradePanel);
         Obj("Max", lm.upgradeBtn.transform, false);
         New<TextMeshProUGUI>("Label", lm.upgradeBtn.transform).text = "UPGRADE";
         return lm;
     }
 
-    private static Button Upgrade(string name, Transform parent, out TextMeshProUGUI price, out TextMeshProUGUI level)
+    private static Button Upgrade(string name, Transform parent, out TextMeshProUGUI price, out TextMeshProUGUI level, UnityEngine.Events.UnityAction press)
     {
         Button b = New<Button>(name, parent);
+        b.onClick.AddListener(press);
         price = New<TextMeshProUGUI>("Price", b.transform);
         level = New<TextMeshProUGUI>("Level", b.transform);
         return b;
+    }
+
+    /// <summary>A UA test button: a tap recolours the targets of the row it is made in.</summary>
+    private static UAInvisibleButton UAButton(GameObject go)
+    {
+        UAInvisibleButton ua = go.AddComponent<UAInvisibleButton>();
+        go.AddComponent<Button>().onClick.AddListener(ua.ChangeSibls);
+        return ua;
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public class GameControllerTests
     [Fact]
     public void MoneyKeepsTheSaveTextAndShownTextInStepAndOnlyIncomeFillsTheBar()
     {
-        using Play play = new Play();
+        using Play play = new Play(beforeStart: Play.Returning);
         GameController game = GameController._Instance;
         game.AddMoney(50);
         game.AddMoney(1000, false);

@@ -18,17 +18,20 @@ public class GameplayTests
     [Fact]
     public void AGunShootsEarnsShowsItsEarningAndReloadsAfterItsMagazine()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         Give("5");
-        play.Do("call Pistol RateButton");
+        play.Do("call Pistol/Unlocked/Buttons/Rate onClick");
         LineController gun = play.Row("Pistol").lineControll;
         for (int frame = 0; frame < 1000 && !gun.reloading; frame++) Engine.Step(GameHost.FrameTime);
 
         Assert.True(gun.reloadHolder.activeSelf);
         Assert.Equal("50", GameMaster.money);
-        Assert.Equal("+5", play.Get<TextMeshPro>("Pistol/Controller/Targets/Earning").text);
+        Assert.Equal("+5", play.Get<TextMeshPro>("Pistol/Unlocked/Controller/Targets/Earning").text);
         Assert.True(gun.target.targets[1].activeSelf);
         Assert.False(gun.target.targets[0].activeSelf);
+        play.Run(0.2f);
+        Assert.Equal(1.1f, gun.gun.transform.localScale.x, 3);
+        Assert.Equal(0f, play.Get<Transform>("Pistol/Unlocked/Controller/Gun/Barrel").localEulerAngles.z, 3);
 
         play.Run(1);
         Assert.False(gun.reloading);
@@ -39,10 +42,10 @@ public class GameplayTests
     [Fact]
     public void TouchShootsFasterAndAllShotMakesEveryRowShoot()
     {
-        Play play = new Play();
-        play.Do("call Pistol/Controller OnTouchGun");
+        Play play = new Play(beforeStart: Play.Returning);
+        play.Do("call Pistol/Unlocked/Controller OnTouchGun");
         play.Run(2);
-        play.Do("call Pistol/Controller OnReleaseGun");
+        play.Do("call Pistol/Unlocked/Controller OnReleaseGun");
         Assert.Equal("25", GameMaster.money);
         play.Run(5);
         Assert.Equal("25", GameMaster.money);
@@ -51,24 +54,22 @@ public class GameplayTests
         Give("200");
         play.Do("call Revolver BuyLine");
         PowerUpsHandler._Instance.AllShot(false);
-        play.Do("call Pistol/Controller OnTouchGun");
+        play.Do("call Pistol/Unlocked/Controller OnTouchGun");
         play.Run(1);
         LineController revolver = play.Row("Revolver").lineControll;
         Assert.True(revolver.allShot);
         Assert.Equal("+150", revolver.target.earningText.text);
-        play.Do("call Pistol/Controller OnReleaseGun");
+        play.Do("call Pistol/Unlocked/Controller OnReleaseGun");
         Assert.False(revolver.allShot);
     }
 
     [Fact]
     public void UpgradesRaiseLevelsAtTheirPricesAndTheX10OfferAppearsWhenTenAreAffordable()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         LineManager pistol = play.Row("Pistol");
         Give("100000");
-        play.Do("call Pistol RateButton");
-        play.Do("call Pistol ReloadButton");
-        play.Do("call Pistol EarningButton");
+        foreach (string button in new[] { "Rate", "Reload", "Earning" }) play.Do("call Pistol/Unlocked/Buttons/" + button + " onClick");
 
         Assert.Equal(new[] { 2, 2, 2 }, new[] { GameMaster.levelsInfo[0].rateLevel, GameMaster.levelsInfo[0].reloadLevel, GameMaster.levelsInfo[0].earningLevel });
         Assert.Equal("99720", GameMaster.money);
@@ -79,7 +80,7 @@ public class GameplayTests
 
         Assert.True(pistol.multiPriceBtn.gameObject.activeSelf);
         Assert.Equal("x10\n24.5K", pistol.multiPriceTxt.text);
-        play.Do("call Pistol MultiEarningButton");
+        play.Do("call Pistol/Unlocked/Buttons/EarningX10 onClick");
         Assert.Equal(12, GameMaster.levelsInfo[0].earningLevel);
         Assert.Equal("75220", GameMaster.money);
     }
@@ -110,17 +111,16 @@ public class GameplayTests
     [Fact]
     public void TheCombinedButtonBuysRateWithAFreeEarningLevelFromTheUpgradePanel()
     {
-        Play play = new Play(beforeStart: dir => File.WriteAllText(Path.Combine(dir, "ABTest_2.dat"),
-            "{\"firstCheck\":true,\"setABTest\":true,\"OneUpgradeButton\":true}"));
+        Play play = new Play();
         LineManager pistol = play.Row("Pistol");
         Assert.True(pistol.upgradeBtnHolder.activeSelf);
         Assert.False(pistol.threeButtonsHolder.activeSelf);
 
         Give("1000");
-        play.Do("call Pistol ShowUpgradePanel");
+        play.Do("call Pistol/Unlocked/Upgrade/Button onClick");
         Assert.Contains("WindowManager/upgradePanel/rateTxtNow: 46.2/min", play.Do("show"));
         Assert.Equal("5", WindowManager._Instance.upgradeBtnTxt.text);
-        play.Do("call WindowManager UpgradePressed");
+        play.Do("call upgradePanel/upgradeBtn onClick");
 
         Assert.Equal(2, GameMaster.levelsInfo[0].rateLevel);
         Assert.Equal(2, GameMaster.levelsInfo[0].earningLevel);
@@ -147,7 +147,7 @@ public class GameplayTests
         play.Do("call Pistol ShowUpgradePanel");
         Assert.True(WindowManager._Instance.resetBtn.gameObject.activeSelf);
         Assert.Equal("You will earn x2 more money per shoot", WindowManager._Instance.resetInfoTxt.text);
-        play.Do("call WindowManager PrestigePresses");
+        play.Do("call upgradePanel/resetBtn onClick");
 
         Assert.Equal(2, GameMaster.prestigeLevel[0]);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { GameMaster.levelsInfo[0].rateLevel, GameMaster.levelsInfo[0].reloadLevel, GameMaster.levelsInfo[0].earningLevel });
@@ -167,11 +167,15 @@ public class GameplayTests
     {
         Play play = new Play();
         LineManager revolver = play.Row("Revolver");
-        Give("199");
-        play.Do("call Revolver BuyLine");
+        Give("200");
+        Assert.Contains("button Revolver/Locked/Buy is not on screen", play.Do("call Revolver/Locked/Buy onClick"));
+        GameMaster.level = 2;
+        LinesCalculator._Instance.CheckAllLines();
+        GameController._Instance.SpendMoney(new BigInteger("1"));
+        Assert.Contains("is not interactable", play.Do("call Revolver/Locked/Buy onClick"));
         Assert.False(GameMaster.levelsInfo.ContainsKey(1));
         Give("1");
-        play.Do("call Revolver BuyLine");
+        play.Do("call Revolver/Locked/Buy onClick");
 
         Assert.Equal("0", GameMaster.money);
         Assert.True(revolver.unLockHolder.activeSelf);
@@ -193,19 +197,21 @@ public class GameplayTests
         Play play = new Play();
         Tutorial tutorial = Tutorial._Instance;
         Assert.Same(play.Row("Pistol").lineControll.gun.transform, tutorial.firstTut.transform.parent);
-        play.Do("call Pistol/Controller OnTouchGun");
+        play.Do("call Pistol/Unlocked/Controller OnTouchGun");
         play.Run(0.1f);
-        play.Do("call Pistol/Controller OnReleaseGun");
+        play.Do("call Pistol/Unlocked/Controller OnReleaseGun");
         Assert.Equal(1, GameMaster.tutLevel);
-        Assert.Same(play.Row("Pistol").rateBtn.transform, tutorial.secondTut.transform.parent);
+        Assert.Same(play.Row("Pistol").upgradeBtn.transform, tutorial.secondTutUpgrade.transform.parent);
 
-        play.Do("call Pistol RateButton");
+        play.Do("call Pistol/Unlocked/Upgrade/Button onClick");
+        play.Do("call upgradePanel/upgradeBtn onClick");
         Assert.Equal(2, GameMaster.tutLevel);
+        Assert.Equal(2, GameMaster.levelsInfo[0].rateLevel);
         GameController._Instance.AddMoney(80);
         Assert.Equal(3, GameMaster.tutLevel);
         Assert.Same(play.Row("Revolver").lockBtn.transform, tutorial.fourthTut.transform.parent);
         Give("200");
-        play.Do("call Revolver BuyLine");
+        play.Do("call Revolver/Locked/Buy onClick");
         Assert.Equal(4, GameMaster.tutLevel);
         Assert.True(tutorial.fifthTut.activeSelf);
         GameController._Instance.AddMoney(160);
@@ -266,9 +272,9 @@ public class GameplayTests
         for (int seed = 0; seed < 5; seed++)
         {
             Random.InitState(seed);
-            play.Do("call Pistol/Controller/AllOneUAButton ChangeSibls");
+            play.Do("call Pistol/Unlocked/Controller/AllOneUAButton onClick");
             Assert.Single(targets.targets.Select(ShownColour).Distinct());
-            play.Do("call Pistol/Controller/RandomUAButton ChangeSibls");
+            play.Do("call Pistol/Unlocked/Controller/RandomUAButton onClick");
             targets.targets.ForEach(t => ShownColour(t));
         }
         Assert.Equal(0, ShownColour(play.Row("Revolver").lineControll.target.targets[0]));

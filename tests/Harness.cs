@@ -29,6 +29,15 @@ public sealed class Play : IDisposable
         GameHost.Start(Folder, remoteRoot);
     }
 
+    /// <summary>
+    /// Seeds the A/B file of a player who had the game before it: the remote A/B settings, no
+    /// test group, the three-button rows. For a Play's beforeStart.
+    /// </summary>
+    public static void Returning(string folder)
+    {
+        File.WriteAllText(Path.Combine(folder, "ABTest_3.dat"), "{\"firstCheck\":true,\"playedBefore\":true}");
+    }
+
     private static readonly List<KeyValuePair<FieldInfo, object>> firstValues = new List<KeyValuePair<FieldInfo, object>>();
 
     static Play()

@@ -14,11 +14,11 @@ public class RewardTests
     [Fact]
     public void AnOfferRidesATargetItsButtonShowsWhenShotDownAndTheCycleRunsAgain()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         PowerUpsHandler powerUps = PowerUpsHandler._Instance;
         GameObject[] buttons = { powerUps.furryButton, powerUps.dollarButton, powerUps.noReloadButton, powerUps.allShotButton, powerUps.nuclearButton };
         Give("5");
-        play.Do("call Pistol RateButton");
+        play.Do("call Pistol/Unlocked/Buttons/Rate onClick");
         play.Run(31);
         Assert.False(powerUps.allowToCount);
         Assert.DoesNotContain(buttons, b => b.activeSelf);
@@ -63,6 +63,8 @@ public class RewardTests
         Assert.True(lines.reload);
 
         powerUps.AllShot(false);
+        play.Do("call Pistol/Unlocked/Controller OnTouchGun");
+        play.Run(0.5f);
         Assert.True(lines.allShot);
         after(61);
         Assert.False(lines.allShot);
@@ -76,6 +78,7 @@ public class RewardTests
         Assert.Equal(1, lines.nukeCoeficient);
         Assert.False(powerUps.redScreen.activeSelf);
         Assert.Equal("+5", play.Row("Pistol").lineControll.earningToShow);
+        Assert.DoesNotContain(play.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -206,7 +209,7 @@ public class RewardTests
     [Fact]
     public void AnInterstitialFollowsAGiftOnlyAfterItsDelays()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         const string shown = "MoPub: interstitial YOUR_FULLSCREEN_AD_UNIT_ID shown";
         Action gift = () => { play.Do("call WindowManager ShowGiftPanelButton"); play.Do("call WindowManager CloseGiftPanel"); };
         gift();
@@ -232,7 +235,7 @@ public class RewardTests
     [Fact]
     public void RatingPromptsComeAtTheirLevelsAfterTheDelayThenEveryEightHours()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         GameMaster.level = 3;
         play.Do("call WindowManager CloseGiftPanel");
         Assert.False(play.Active("ratePanel"));

@@ -10,9 +10,9 @@ public class StartTests
     [Fact]
     public void SaveAndLoadKeepMoneyAndLevelsOverARestart()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         GameController._Instance.AddMoney(500, false);
-        play.Do("call Pistol RateButton");
+        play.Do("call Pistol/Unlocked/Buttons/Rate onClick");
         Play again = play.Restart();
 
         Assert.Equal("495", GameMaster.money);
@@ -73,17 +73,18 @@ public class StartTests
     [Fact]
     public void RemoteSettingsReachGpjsonAndARemoteUnitReplacesTheTestUnits()
     {
-        Play play = new Play();
+        Play play = new Play(beforeStart: Play.Returning);
         Assert.Equal(3, GPJSON._Instance.display_1_when_user_reaches_level);
         Assert.Equal(20f, GPJSON._Instance.time_delay_before_first_interstitial);
         Assert.False(ABTest_Save._Instance.InstantRVBonus);
+        Assert.Contains("OnInterstitialLoadedEvent: YOUR_FULLSCREEN_AD_UNIT_ID", play.Log);
 
-        // A player who has the A/B file but no group takes ABTest_3_Save's own settings.
-        Play fresh = new Play(beforeStart: dir =>
-            File.WriteAllText(Path.Combine(dir, "ABTest_3.dat"), "{\"firstCheck\":true}"));
+        // A new player takes ABTest_3_Save's own settings and the test JSON's ad units.
+        Play fresh = new Play();
         Assert.Equal("TEST_REWARDED_AD_UNIT_ID", GPJSON._Instance.rvUnit);
+        Assert.Contains("OnInterstitialLoadedEvent: TEST_FULLSCREEN_AD_UNIT_ID", fresh.Log);
         Assert.True(ABTest_Save._Instance.InstantRVBonus);
-        Assert.Contains("{\"caseName\"", File.ReadAllText(Path.Combine(fresh.Folder, "ABTest_3.dat")));
+        Assert.Contains("\"setABTest\":true", File.ReadAllText(Path.Combine(fresh.Folder, "ABTest_3.dat")));
     }
 
     private static string Remote(string abTests)
