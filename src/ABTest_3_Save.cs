@@ -326,9 +326,39 @@ public class ABTest_3_Save : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Marks the player assigned and draws one case of "ab_tests" by weight, as ABTest_Save draws
+    /// its groups: every entry but DefaultValues is [enabled, weight, popupAfterRV, rvADIcon]. With
+    /// no enabled case the defaults stay.
+    /// </summary>
     void SetAllvariables()
     {
         setABTest = true;
+
+        // One ticket per weight unit of each enabled case, e.g. weights 1 and 3 give a 1/4 and a
+        // 3/4 chance.
+        List<string> _sumValues = new List<string>();
+        foreach (string _caseName in n["ab_tests"].Keys)
+        {
+            if (_caseName != "DefaultValues" && n["ab_tests"][_caseName][0].AsBool)
+            {
+                for (int i = 0; i < n["ab_tests"][_caseName][1].AsInt; i++)
+                    _sumValues.Add(_caseName);
+            }
+        }
+
+        if (_sumValues.Count > 0)
+        {
+            string drawn = _sumValues[Random.Range(0, _sumValues.Count)];
+            if (drawn == "Reference")
+            {
+                SetCaseReference(drawn);
+            }
+            else
+            {
+                SetCases(drawn);
+            }
+        }
     }
 
     /// <summary>

@@ -21,6 +21,7 @@ public class AdvertisementManager : MonoBehaviour
 	float interstitialCheck;
 	float buttonsCheck;
 	DateTime tmpInterTime = new DateTime();
+	DateTime tmpPowerUpsStartTime;
 	bool interstitialIsReady = false;
 	private string[] _interstitialAdUnits = new string[] { "YOUR_INTERSTITIAL_AD_UNIT_ID" };
 	private string[] _rewardedVideoAdUnits = new string[] { "YOUR_REWARDED_VIDEO_AD_UNIT_ID" };
@@ -254,13 +255,17 @@ public class AdvertisementManager : MonoBehaviour
 
 	/// <summary>
 	/// Pauses the power-ups while an ad shows; when it ends, their shared start time moves on by
-	/// the time the ad took, so the ad does not eat into them.
+	/// the time the ad took, so the ad does not eat into them. A power-up that the ad's reward
+	/// started meanwhile has a new start time and is not moved.
 	/// </summary>
 	private void InterstetialTimeManage(bool start)
 	{
 		if(start)
+		{
 			tmpInterTime = DateTime.Now;
-		else if(PowerUpsHandler._Instance.inInterstitial)
+			tmpPowerUpsStartTime = PowerUpsHandler._Instance.powerUpsStartTime;
+		}
+		else if(PowerUpsHandler._Instance.inInterstitial && PowerUpsHandler._Instance.powerUpsStartTime == tmpPowerUpsStartTime)
 			PowerUpsHandler._Instance.powerUpsStartTime += DateTime.Now - tmpInterTime;
 
 		PowerUpsHandler._Instance.inInterstitial = start;

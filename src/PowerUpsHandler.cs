@@ -331,7 +331,7 @@ public class PowerUpsHandler : MonoBehaviour
                 isDoubleAllShot = false;
                 GameMaster.isAllShot = false;
                 GameMaster.isDoubleAllShot = false;
-                LinesCalculator._Instance.allShot = false;
+                LinesCalculator._Instance.AllShot = false;
 				allShotShowTime.gameObject.SetActive(false);
             }
         }

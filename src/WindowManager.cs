@@ -327,6 +327,7 @@ public class WindowManager : MonoBehaviour
 	{
 		GameController._Instance.AddMoney(money);
 		timePanel.SetActive(true);
+		timeMoneyTxt.text = GameController._Instance.GetNumber(money.ToString());
 		WindowBoolean(true, true, "time");
 	}
 

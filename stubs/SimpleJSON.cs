@@ -1,6 +1,7 @@
 // Stand-in for the SimpleJSON library (JSON.Parse, JSONNode) over System.Text.Json. Indexers by key
-// and by position (position works on objects too, in field order); a missing key, or text that
-// does not parse, gives a node that compares equal to null and reads as false, 0 or null.
+// and by position (position works on objects too, in field order), the keys of an object; a missing
+// key, or text that does not parse, gives a node that compares equal to null and reads as false, 0
+// or null.
 using System.Linq;
 using System.Text.Json;
 
@@ -49,6 +50,15 @@ namespace SimpleJSON
                     if (aIndex >= 0 && aIndex < fields.Length) return new JSONNode(fields[aIndex].Value);
                 }
                 return Missing;
+            }
+        }
+
+        /// <summary>The field names of an object, in order; none for anything else.</summary>
+        public System.Collections.Generic.IEnumerable<string> Keys
+        {
+            get
+            {
+                return element?.ValueKind == JsonValueKind.Object ? element.Value.EnumerateObject().Select(p => p.Name).ToArray() : new string[0];
             }
         }
 

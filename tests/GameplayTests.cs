@@ -260,8 +260,11 @@ public class GameplayTests
         Assert.True(play.Active("giftPanel"));
         Assert.False(play.Active("exitPanel"));
 
+        string money = GameMaster.money;
         play.Do("call WindowManager ExitTheGame");
         Assert.True(Engine.QuitRequested);
+        new Play(play.Folder);
+        Assert.Equal(money, GameMaster.money);
     }
 
     [Fact]

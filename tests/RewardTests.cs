@@ -62,12 +62,18 @@ public class RewardTests
         after(181);
         Assert.True(lines.reload);
 
+        Give("200");
+        GameMaster.level = 2;
+        play.Do("call Revolver BuyLine");
+        LineController revolver = play.Row("Revolver").lineControll;
         powerUps.AllShot(false);
         play.Do("call Pistol/Unlocked/Controller OnTouchGun");
         play.Run(0.5f);
         Assert.True(lines.allShot);
+        Assert.True(revolver.allShot);
         after(61);
         Assert.False(lines.allShot);
+        Assert.False(revolver.allShot);
         Assert.False(GameMaster.isAllShot);
 
         powerUps.Nucleared(false);
@@ -122,6 +128,7 @@ public class RewardTests
         play = play.Restart();
         Assert.Equal("21600", PowerUpsHandler._Instance.startTimeMoney.ToString());
         Assert.True(play.Active("timePanel"));
+        Assert.Equal("21.6K", WindowManager._Instance.timeMoneyTxt.text);
         BigInteger before = GameController._Instance.money;
         GameMaster.amountToNextLevel = "1000000000";
 

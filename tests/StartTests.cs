@@ -87,11 +87,13 @@ public class StartTests
         Assert.Contains("\"setABTest\":true", File.ReadAllText(Path.Combine(fresh.Folder, "ABTest_3.dat")));
     }
 
-    private static string Remote(string abTests)
+    private const string TestSettings = "ad/android/app/gun_idle/gun_idle_test.json";
+
+    private static string Remote(string abTests, string file = "ad/ios/app/sri2.json")
     {
         string root = Path.Combine(Path.GetTempPath(), "gunidle-remote-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(root, "ad/ios/app"));
-        File.WriteAllText(Path.Combine(root, "ad/ios/app/sri2.json"),
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
+        File.WriteAllText(Path.Combine(root, file),
             "{\"ads\":{\"interstitials\":{\"level_up\":[true,30,20,10]},\"rewarded\":{\"all_rewardeds\":[true]}},\"rating\":[3,6,9,60,8]," +
             "\"ABTest_User_Chance\":[100],\"ab_tests\":{" + abTests + "}}");
         return new Uri(root).AbsoluteUri;
@@ -119,6 +121,25 @@ public class StartTests
         Assert.False(ABTest_Save._Instance.InstantRVBonus);
         Assert.DoesNotContain(off.Log, l => l.StartsWith("FB event: ABTest_"));
         Assert.Contains("\"setABTest\":true", File.ReadAllText(Path.Combine(off.Folder, "ABTest_2.dat")));
+    }
+
+    [Fact]
+    public void ANewPlayerIsDrawnIntoAnEnabledCaseAndTheReferenceTakesTheDefaultValues()
+    {
+        Play play = new Play(remoteRoot: Remote("\"DefaultValues\":[false,true],\"Popup\":[true,1,true,false],\"Off\":[false,9,false,true],\"Reference\":[true,0,false,false]", TestSettings));
+        Assert.True(ABTest_Save._Instance.popupAfterRV);
+        Assert.Contains("\"caseName\":\"Popup\"", File.ReadAllText(Path.Combine(play.Folder, "ABTest_3.dat")));
+        play.Do("call AdvertisementManager ShowReward bonus");
+        Assert.True(play.Active("rvBonusPanel"));
+
+        Play reference = new Play(remoteRoot: Remote("\"DefaultValues\":[false,true],\"Reference\":[true,1,true,false]", TestSettings));
+        Assert.True(ABTest_Save._Instance.rvADIcon);
+        reference.Do("call AdvertisementManager ShowReward bonus");
+        Assert.False(reference.Active("rvBonusPanel"));
+
+        Play none = new Play(remoteRoot: Remote("\"DefaultValues\":[true,true],\"Popup\":[false,1,true,true]", TestSettings));
+        Assert.False(ABTest_Save._Instance.popupAfterRV || ABTest_Save._Instance.rvADIcon);
+        Assert.Contains("\"caseName\":\"\"", File.ReadAllText(Path.Combine(none.Folder, "ABTest_3.dat")));
     }
 
     [Fact]
