@@ -59,7 +59,6 @@ public static class Scenes
 
         // The top panel, in its old and new looks; the game starts on the old one.
         SettingController settings = New<SettingController>("SettingPanel");
-        List<Button> levelUpButtons = new List<Button>();
         settings.topPanelOld = Obj("TopPanel", null);
         settings.topPanelNew = Obj("TopPanelNew", null, false);
         foreach (bool old in new[] { true, false })
@@ -69,7 +68,6 @@ public static class Scenes
             TextMeshProUGUI money = New<TextMeshProUGUI>("Money", panel), perSec = New<TextMeshProUGUI>("PerSecond", panel), level = New<TextMeshProUGUI>("Level", panel);
             Button levelUp = New<Button>("LevelUpButton", panel);
             levelUp.onClick.AddListener(() => AdvertisementManager._Instance.ShowReward("ponctual"));
-            levelUpButtons.Add(levelUp);
             Image bar = New<Image>("LevelBar", panel);
             if (old)
             {
@@ -124,7 +122,7 @@ public static class Scenes
         Hide(panels);
 
         AdvertisementManager ads = New<AdvertisementManager>("AdvertisementManager");
-        ads.buttons.AddRange(levelUpButtons);
+        ads.buttons.AddRange(new[] { settings.levelUpBtnOld, settings.levelUpBtnNew });
         windows.upgradeBtn.onClick.AddListener(windows.UpgradePressed);
         windows.resetBtn.onClick.AddListener(() => ads.ShowReward("prestige"));
         PowerUpsHandler powerUps = New<PowerUpsHandler>("PowerUpsHandler");
