@@ -25,7 +25,12 @@ public static class Scenes
     {
         Engine.RegisterScene(0, BuildSplash);
         Engine.RegisterScene(1, BuildGame);
-        Engine.RegisterResource("SDKBundle/NETWORKS/AdNetworkCell", Engine.Prefab("AdNetworkCell", go => Fill(go.AddComponent<MoPubPopupCell>())));
+        Engine.RegisterResource("SDKBundle/NETWORKS/AdNetworkCell", Engine.Prefab("AdNetworkCell", go =>
+        {
+            MoPubPopupCell cell = go.AddComponent<MoPubPopupCell>();
+            Fill(cell);
+            go.transform.Find("testButton").GetComponent<Button>().onClick.AddListener(cell.TestAd);
+        }));
     }
 
     private static void BuildSplash()
@@ -143,6 +148,8 @@ public static class Scenes
         Button doubleCoins = powerUps.doubleBtn.AddComponent<Button>();
         doubleCoins.onClick.AddListener(() => ads.ShowReward("5min"));
         ads.buttons.Add(doubleCoins);
+        // Each reward button carries the icon that the A/B case draws as an ad or a video.
+        windows.adIcons.AddRange(ads.buttons.Select(b => New<Image>("Icon", b.transform)));
 
         New<RatingManager>("RatingManager");
 
@@ -159,6 +166,7 @@ public static class Scenes
         Fill(New<CameraScript>("CameraScript"));
         MoPubTestPopup popup = New<MoPubTestPopup>("AdNetworkPopup");
         Fill(popup);
+        New<Button>("Close", popup.transform).onClick.AddListener(popup.ClosePopup);
         Hide(popup.gameObject);
     }
 
@@ -179,24 +187,10 @@ public static class Scenes
         lm.lineControll = lc;
         lc.lManager = lm;
         New<TextMeshPro>("GunName", lc.transform).text = gun;
-        lc.gun = New<Gun>("Gun", lc.transform);
-        lc.gun.bulletCount = magazine;
-        // Each animation has its own transform: one kills every tween of its transform.
-        ScaleScript recoil = lc.gun.gameObject.AddComponent<ScaleScript>();
-        recoil.startScale = Vector3.one;
-        recoil.endScale = new Vector3(1.1f, 0.9f, 1);
-        recoil.speed = 0.05f;
-        RotatorScript kick = New<RotatorScript>("Barrel", lc.gun.transform);
-        kick.rotMeasure = 8;
-        kick.speed = 0.05f;
-        kick.iterationCount = 2;
-        ColorScript muzzle = New<SpriteRenderer>("Muzzle", kick.transform).gameObject.AddComponent<ColorScript>();
-        muzzle.startColor = Color.white;
-        muzzle.endColor = new Color(1, 1, 1, 0);
-        muzzle.speed = 0.1f;
-        lc.gun.gunAnims = new List<AnimationClass> { recoil, kick, muzzle };
-        Fill(lc.gun);
-        lc.doubleGun = new List<Gun>();
+        lc.gun = NewGun("Gun", magazine, lc.transform);
+        // The Revolver row is a pair of revolvers shooting in turn; the first stands as its gun.
+        lc.isDoubleGun = gun == "Revolver";
+        lc.doubleGun = lc.isDoubleGun ? new List<Gun> { lc.gun, NewGun("Gun2", magazine, lc.transform) } : new List<Gun>();
         lc.bulletsParticle = New<ParticleSystem>("Bullets", lc.transform);
         lc.reloadHolder = Obj("Reload", lc.transform, false);
         lc.reloadBar = Obj("Bar", lc.reloadHolder.transform);
@@ -238,6 +232,29 @@ public static class Scenes
         Obj("Max", lm.upgradeBtn.transform, false);
         New<TextMeshProUGUI>("Label", lm.upgradeBtn.transform).text = "UPGRADE";
         return lm;
+    }
+
+    /// <summary>A gun with its magazine and its recoil, swing and muzzle-flash animations.</summary>
+    private static Gun NewGun(string name, int magazine, Transform parent)
+    {
+        Gun g = New<Gun>(name, parent);
+        g.bulletCount = magazine;
+        // Each animation has its own transform: one kills every tween of its transform.
+        ScaleScript recoil = g.gameObject.AddComponent<ScaleScript>();
+        recoil.startScale = Vector3.one;
+        recoil.endScale = new Vector3(1.1f, 0.9f, 1);
+        recoil.speed = 0.05f;
+        RotatorScript kick = New<RotatorScript>("Barrel", g.transform);
+        kick.rotMeasure = 8;
+        kick.speed = 0.05f;
+        kick.iterationCount = 2;
+        ColorScript muzzle = New<SpriteRenderer>("Muzzle", kick.transform).gameObject.AddComponent<ColorScript>();
+        muzzle.startColor = Color.white;
+        muzzle.endColor = new Color(1, 1, 1, 0);
+        muzzle.speed = 0.1f;
+        g.gunAnims = new List<AnimationClass> { recoil, kick, muzzle };
+        Fill(g);
+        return g;
     }
 
     private static Button Upgrade(string name, Transform parent, out TextMeshProUGUI price, out TextMeshProUGUI level, UnityEngine.Events.UnityAction press)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -52,10 +53,23 @@ public class GameplayTests
         GameMaster.level = 2;
         Give("200");
         play.Do("call Revolver BuyLine");
+        // The Revolver row's two guns shoot in turn, a shot paying what the row earns.
+        LineController revolver = play.Row("Revolver").lineControll;
+        play.Do("call Revolver/Unlocked/Controller OnTouchGun");
+        List<int> shots = new List<int>();
+        for (int frame = 0; frame < 100 && shots.Count < 4; frame++)
+        {
+            revolver.doubleGun.ForEach(g => g.gunShotParticle.Stop());
+            Engine.Step(GameHost.FrameTime);
+            int shot = revolver.doubleGun.FindIndex(g => g.gunShotParticle.isPlaying);
+            if (shot >= 0) shots.Add(shot);
+        }
+        Assert.Equal(new[] { 0, 1, 0, 1 }, shots);
+        Assert.Equal("+" + revolver.earning, revolver.target.earningText.text);
+        play.Do("call Revolver/Unlocked/Controller OnReleaseGun");
         PowerUpsHandler._Instance.AllShot(false);
         play.Do("call Pistol/Unlocked/Controller OnTouchGun");
         play.Run(1);
-        LineController revolver = play.Row("Revolver").lineControll;
         Assert.True(revolver.allShot);
         Assert.Equal("+150", revolver.target.earningText.text);
         play.Do("call Pistol/Unlocked/Controller OnReleaseGun");

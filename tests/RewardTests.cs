@@ -297,14 +297,14 @@ public class RewardTests
         Assert.Equal(23, cells.Length);
         Assert.All(cells, c => Assert.Equal("popupContent", c.transform.parent.gameObject.name));
 
-        play.Do("call AdNetworkCell TestAd");
+        play.Do("call AdNetworkCell/testButton onClick");
         Assert.Contains("MoPub: interstitial YOUR_ADCOLONY_INTER_AD_UNIT_ID shown", play.Log);
         GameObject rv = cells.First(c => c.transform.Find("adUnitName").GetComponent<UnityEngine.UI.Text>().text == "Admob_RV");
-        rv.GetComponent<MoPubPopupCell>().TestAd();
+        rv.transform.Find("testButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.Contains("MoPub: rewarded video YOUR_ADMOB_RV_AD_UNIT_ID shown", play.Log);
         Assert.Equal(0.0f, GameController._Instance.furryPower - 1f);
 
-        play.Do("call AdNetworkPopup ClosePopup");
+        play.Do("call AdNetworkPopup/Close onClick");
         play.Run(0.1f);
         Assert.DoesNotContain(Engine.Objects, o => o.name == "AdNetworkCell");
     }

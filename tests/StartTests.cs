@@ -126,14 +126,15 @@ public class StartTests
     [Fact]
     public void ANewPlayerIsDrawnIntoAnEnabledCaseAndTheReferenceTakesTheDefaultValues()
     {
-        Play play = new Play(remoteRoot: Remote("\"DefaultValues\":[false,true],\"Popup\":[true,1,true,false],\"Off\":[false,9,false,true],\"Reference\":[true,0,false,false]", TestSettings));
+        Play play = new Play(remoteRoot: Remote("\"DefaultValues\":[false,false],\"Popup\":[true,1,true,true],\"Off\":[false,9,false,true],\"Reference\":[true,0,false,false]", TestSettings));
         Assert.True(ABTest_Save._Instance.popupAfterRV);
         Assert.Contains("\"caseName\":\"Popup\"", File.ReadAllText(Path.Combine(play.Folder, "ABTest_3.dat")));
         play.Do("call AdvertisementManager ShowReward bonus");
         Assert.True(play.Active("rvBonusPanel"));
+        Assert.All(AdvertisementManager._Instance.buttons, b => Assert.Equal("adIcon", b.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite.name));
 
-        Play reference = new Play(remoteRoot: Remote("\"DefaultValues\":[false,true],\"Reference\":[true,1,true,false]", TestSettings));
-        Assert.True(ABTest_Save._Instance.rvADIcon);
+        Play reference = new Play(remoteRoot: Remote("\"DefaultValues\":[false,false],\"Reference\":[true,1,true,true]", TestSettings));
+        Assert.All(AdvertisementManager._Instance.buttons, b => Assert.Equal("videoIcon", b.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite.name));
         reference.Do("call AdvertisementManager ShowReward bonus");
         Assert.False(reference.Active("rvBonusPanel"));
 
