@@ -98,6 +98,7 @@ public class ABTest_3_Save : MonoBehaviour
         else if (_Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         // Loading first lets a saved firstCheck or setABTest skip the first-run logic below.
@@ -172,9 +173,9 @@ public class ABTest_3_Save : MonoBehaviour
 
             string json = www.text;
             n = SimpleJSON.JSON.Parse(json);
-            // A failed request or unparseable text leaves no "ads" node, so done is false and
-            // remote values are not applied.
-            done = n["ads"] != null;
+            // A failed request or unparseable text leaves no root or no "ads" node, so done is
+            // false and remote values are not applied.
+            done = n != null && n["ads"] != null;
 
             if (setABTest)
             {

@@ -157,7 +157,7 @@ public class ABTest_Save : MonoBehaviour
             n = SimpleJSON.JSON.Parse(json);
             // Missing "ads" means a failed or malformed download; defaults are then saved so the
             // player is left unassigned with baseline flags.
-            done = n["ads"] == null ? false : true;
+            done = n == null || n["ads"] == null ? false : true;
 
             if (done)
             {
@@ -184,7 +184,7 @@ public class ABTest_Save : MonoBehaviour
 
             string json = www.text;
             n = SimpleJSON.JSON.Parse(json);
-            done = n["ads"] == null ? false : true;
+            done = n == null || n["ads"] == null ? false : true;
 
             if (done)
             {
@@ -424,7 +424,7 @@ public class ABTest_Save : MonoBehaviour
                     // The bounds check guards against the sub-weights summing to zero, where Range
                     // returns 0 on an empty list; such a value falls to default and GunsOrder
                     // stays 0.
-                    switch (_no >= 0 && _no < _sumValues.Count ? _sumValues[_no] : _no)
+                    switch (_no >= 0 && _no < _sumValues.Count ? _sumValues[_no] : -1)
                     {
                         case 0:
                             GunsOrder = 1;

@@ -222,6 +222,7 @@ public class AdsManager  {
     #region MoPub CALLBACKS
     private void OnAdLoaded(string adUnitId, float height)
     {
+        ReadyUnit(adUnitId, BannersReadyUnits);
         if (BannerCallbacks != null)
         {
             BannerCallbacks.BannerLoaded(adUnitId);
@@ -405,6 +406,7 @@ public class AdsManager  {
 
     private void OnRewardedVideoExpired(string adUnitId)
     {
+        UnreadyUnit(adUnitId, RVsReadyUnits);
         RequestRV(adUnitId);
     }
 

@@ -29,12 +29,13 @@ public class AdvertisementManager : MonoBehaviour
 
 	void Awake()
 	{
-		_Instance = this;
+		if(_Instance == null)
+			_Instance = this;
 	}
 
 	void OnEnable()
 	{
-		if(_Instance == null)
+		if(_Instance == null || _Instance == this)
 		{
 			DontDestroyOnLoad(gameObject);
 			_Instance = this;
@@ -68,6 +69,8 @@ public class AdvertisementManager : MonoBehaviour
 		MoPubManager.OnInterstitialDismissedEvent -= OnInterstitialDismissedEvent;
 		MoPubManager.OnInterstitialLoadedEvent -= OnInterstitialLoadedEvent;
 		MoPubManager.OnInterstitialFailedEvent -= OnInterstitialFailedEvent;
+
+		MoPubManager.OnSdkInitializedEvent -= Initialize;
 	}
 	#region Start ADs
 	public void Start()
@@ -220,7 +223,7 @@ public class AdvertisementManager : MonoBehaviour
 			break;
 		}
 
-		if(modeString != string.Empty || modeString != null)
+		if(modeString != string.Empty && modeString != null)
 			GameController._Instance.AmplitudeLogEvent("rewarded_shown", new Dictionary<string, object>{{"source", modeString}});
 		
 		// Cleared so that a later reward event without a newly chosen mode grants nothing.

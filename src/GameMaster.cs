@@ -73,15 +73,14 @@ public class GameMaster : MonoBehaviour
 
     private bool saving = false;
     /// <summary>
-    /// Always returns false as written, because connectionType is never set, whatever the
-    /// reachability state.
+    /// True while the device reaches the internet over a local network or carrier data.
     /// </summary>
     public bool CheckConnection()
     {
 
         bool state = false;
 
-        bool connectionType = false;
+        bool connectionType = Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork;
 
         state = Application.internetReachability != NetworkReachability.NotReachable ? true : false;
 
@@ -99,6 +98,7 @@ public class GameMaster : MonoBehaviour
         else if (_Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         // On first launch a file is written with default values before Load runs, so Load always
@@ -171,8 +171,8 @@ public class GameMaster : MonoBehaviour
 
         BinaryFormatter bf = new BinaryFormatter();
         // File.Create truncates any existing save, so an exception before Close leaves a partial
-        // file.
-        FileStream file = File.Create(Application.persistentDataPath + fileName);
+        // file; the using closes it all the same.
+        using FileStream file = File.Create(Application.persistentDataPath + fileName);
         PlayerData data = new PlayerData();
 
         data.money = GameMaster.money;
@@ -235,7 +235,7 @@ public class GameMaster : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + fileName))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + fileName, FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + fileName, FileMode.Open);
             PlayerData data = (PlayerData)bf.Deserialize(file);
             file.Close();
 

@@ -288,9 +288,10 @@ public class LineManager : MonoBehaviour
 	{
 		// Income per second is shots per cycle times earning per shot, divided by the cycle length
 		// in whole seconds. CeilToInt rounds the cycle up and the BigInteger division drops any
-		// remainder, so the value is a floor. Example: 10 bullets, 1 per shot, earning 180 and
-		// multiplier 3 give 5400. A cycle of 0.5*10+0.6 = 5.6s rounds up to 6, which gives 900.
-		earningPerSec = ((lineControll.bulletCount * lineControll.bulletShootAtSameTimeCount) * lineControll.earning * customMulti) / Mathf.CeilToInt((lineControll.rateTime * lineControll.bulletCount) + lineControll.reloadTime);
+		// remainder, so the value is a floor. Example: 10 bullets, 1 per shot, earning 180 (the
+		// line multiplier is already in it) give 1800. A cycle of 0.5*10+0.6 = 5.6s rounds up to
+		// 6, which gives 300.
+		earningPerSec = ((lineControll.bulletCount * lineControll.bulletShootAtSameTimeCount) * lineControll.earning) / Mathf.CeilToInt((lineControll.rateTime * lineControll.bulletCount) + lineControll.reloadTime);
 		return earningPerSec;
 	}
 
@@ -811,8 +812,8 @@ public class LineManager : MonoBehaviour
 
 		if (GameController._Instance.money >= ratePrice)
 		{
-			RateButtonUpgrade();
 			EarningButtonUpgrade();
+			RateButtonUpgrade();
 
 		}
 		SetUpgradePanelTexts();

@@ -117,9 +117,9 @@ public class MoPubTestPopup : MonoBehaviour
     public void ReloadNetworksId()
     {
         //clear everything
+        for (int i = 0; i < cells.Count; i++)
+            Destroy(cells[i]);
         cells.Clear();
-        // Only the tracking lists are emptied here; cell objects already under popupContent stay
-        // where they are.
         cellsScripts.Clear();
 
         //create local list

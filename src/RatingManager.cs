@@ -26,6 +26,7 @@ public class RatingManager : MonoBehaviour {
                     WindowManager._Instance.ShowRating();
                     WindowManager._Instance.rateUsTxt.text = "Do you like Gun Idle?";
                     GameMaster.rateQuestionCount++;
+                    GameMaster.lastRateQuestion = System.DateTime.Now;
                     GameMaster._Instance.Save();
                 }
             }

@@ -122,16 +122,16 @@ public class SettingController : MonoBehaviour
         // effect on the old panel.
         if(topPanelNew.activeInHierarchy)
         {
-            ColorUtility.TryParseHtmlString(topBarColor, out tmp);
-            topBGNew.color = tmp;
+            if (ColorUtility.TryParseHtmlString(topBarColor, out tmp))
+                topBGNew.color = tmp;
 
         }
         else
         {
-            ColorUtility.TryParseHtmlString(topBarColor, out tmp);
-            topBGOld.color = tmp;
-            ColorUtility.TryParseHtmlString(topBarMoneyColor, out tmp);
-            topBGMoneyOld.color = tmp;
+            if (ColorUtility.TryParseHtmlString(topBarColor, out tmp))
+                topBGOld.color = tmp;
+            if (ColorUtility.TryParseHtmlString(topBarMoneyColor, out tmp))
+                topBGMoneyOld.color = tmp;
         }
 
 
@@ -141,13 +141,13 @@ public class SettingController : MonoBehaviour
             // colour and 1 and 3 get the second.
             if (i % 2 == 0)
             {
-                ColorUtility.TryParseHtmlString(firstColor, out tmp);
-                LinesCalculator._Instance.lines[i].GetComponent<Image>().color = tmp;
+                if (ColorUtility.TryParseHtmlString(firstColor, out tmp))
+                    LinesCalculator._Instance.lines[i].GetComponent<Image>().color = tmp;
             }
             else
             {
-                ColorUtility.TryParseHtmlString(secondColor, out tmp);
-                LinesCalculator._Instance.lines[i].GetComponent<Image>().color = tmp;
+                if (ColorUtility.TryParseHtmlString(secondColor, out tmp))
+                    LinesCalculator._Instance.lines[i].GetComponent<Image>().color = tmp;
 
             }
         }

@@ -334,6 +334,7 @@ public class WindowManager : MonoBehaviour
 	public void CloseTimePanel()
 	{
 		timePanel.SetActive(false);
+		WindowBoolean(false, false, string.Empty);
 		// The push opt-in is offered only once, on the first close of this panel. pushAsked is set
 		// before the panel is shown.
 		if (!GameMaster.pushAsked)
@@ -341,7 +342,6 @@ public class WindowManager : MonoBehaviour
 			GameMaster.pushAsked = true;
 			ShowPushNotifPanel();
 		}
-		WindowBoolean(false, false, string.Empty);
 	}
 
 	public void ShowPushNotifPanel()

@@ -2,7 +2,8 @@
 // no ad. Each requested unit loads at once (unless noFill is set: then it fails on the next
 // frame, as a network answer would), and showing a loaded unit
 // raises the events a real ad would: interstitial shown then dismissed; rewarded video shown,
-// reward, closed. The project's own code decides everything else.
+// reward, closed; a held video that expires is dropped and reported. The project's own code
+// decides everything else.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,6 +44,7 @@ public static class MoPubManager
     }
 
     internal static void RewardedVideoLoaded(string unit) { OnRewardedVideoLoadedEvent?.Invoke(unit); }
+    internal static void RewardedVideoExpired(string unit) { OnRewardedVideoExpiredEvent?.Invoke(unit); }
     internal static void RewardedVideoFailed(string unit) { Engine.Later(() => OnRewardedVideoFailedEvent?.Invoke(unit, "NO_FILL")); }
 
     internal static void RewardedVideoShown(string unit)
@@ -91,6 +93,12 @@ public class MoPubAndroid : MoPubBase
         if (noFill) { videos.Remove(adUnitId); MoPubManager.RewardedVideoFailed(adUnitId); return; }
         videos.Add(adUnitId);
         MoPubManager.RewardedVideoLoaded(adUnitId);
+    }
+
+    /// <summary>Called by a test: every loaded rewarded video expires, as an ad held too long does.</summary>
+    public static void ExpireRewardedVideos()
+    {
+        foreach (string unit in new List<string>(videos)) { videos.Remove(unit); MoPubManager.RewardedVideoExpired(unit); }
     }
 
     public static bool HasRewardedVideo(string adUnitId) { return videos.Contains(adUnitId); }

@@ -194,7 +194,7 @@ public class GameplayTests
         Assert.True(revolver.unLockHolder.activeSelf);
         Assert.False(revolver.lockHolder.activeSelf);
         Assert.Equal(1, GameMaster.prestigeLevel[1]);
-        Assert.Equal("303/s", LinesCalculator._Instance.perSecTxt.text);
+        Assert.Equal("103/s", LinesCalculator._Instance.perSecTxt.text);
         Assert.Equal(640, (int)revolver.CheckForRatePrice(3, false));
         Assert.Equal(1750, (int)revolver.CheckForReloadPrice(3, false));
         Assert.Equal(3500, (int)revolver.CheckForEarningPrice(2, false));

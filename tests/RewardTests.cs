@@ -209,6 +209,9 @@ public class RewardTests
         MoPubAndroid.noFill = false;
         play.Run(1.1f);
         Assert.True(AdvertisementManager._Instance.buttons[0].interactable);
+        MoPubAndroid.ExpireRewardedVideos();
+        play.Run(1.1f);
+        Assert.True(AdvertisementManager._Instance.buttons[0].interactable);
         play.Do("call AdvertisementManager ShowReward rage");
         Assert.True(GameMaster.isDoubleAllShot);
     }
@@ -303,6 +306,9 @@ public class RewardTests
         rv.transform.Find("testButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.Contains("MoPub: rewarded video YOUR_ADMOB_RV_AD_UNIT_ID shown", play.Log);
         Assert.Equal(0.0f, GameController._Instance.furryPower - 1f);
+        GameObject banner = cells.First(c => c.transform.Find("adUnitName").GetComponent<UnityEngine.UI.Text>().text == "Vungle_Banner");
+        banner.transform.Find("testButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(SDKBundleManager.Instance.adsManager.IsPlacementReady("YOUR_VUNGLE_BANNER_AD_UNIT_ID", AdType.BANNER));
 
         play.Do("call AdNetworkPopup/Close onClick");
         play.Run(0.1f);

@@ -22,6 +22,25 @@ public class StartTests
     }
 
     [Fact]
+    public void ASecondCopyOfAPersistentManagerDestroysItselfAndLoadsNothing()
+    {
+        Play play = new Play();
+        GameMaster master = GameMaster._Instance;
+        AdvertisementManager ads = AdvertisementManager._Instance;
+        GameController._Instance.AddMoney(500, false);
+
+        GameMaster masterCopy = new GameObject("GameMaster").AddComponent<GameMaster>();
+        AdvertisementManager adsCopy = new GameObject("AdvertisementManager").AddComponent<AdvertisementManager>();
+        Assert.Same(ads, AdvertisementManager._Instance);
+        play.Run(0.1f);
+
+        Assert.Equal("500", GameMaster.money);
+        Assert.Same(master, GameMaster._Instance);
+        Assert.True(masterCopy == null);
+        Assert.True(adsCopy == null);
+    }
+
+    [Fact]
     public void OutsideTheEuTheSplashGoesStraightToTheGame()
     {
         Play play = new Play();
