@@ -152,9 +152,7 @@ public class ABTest_3_Save : MonoBehaviour
 
     bool IsGameMasterFileExists()
     {
-        string _fileName = "/idleGun.dat";
-
-        return File.Exists(Application.persistentDataPath + _fileName);
+        return File.Exists(Application.persistentDataPath + "/idleGun.dat");
     }
 
     /// <summary>

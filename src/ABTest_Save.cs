@@ -142,9 +142,7 @@ public class ABTest_Save : MonoBehaviour
 
     bool IsGameMasterFileExists()
     {
-        string _fileName = "/idleGun.dat";
-
-        return File.Exists(Application.persistentDataPath + _fileName);
+        return File.Exists(Application.persistentDataPath + "/idleGun.dat");
     }
 
     public IEnumerator CheckWebJSon()
@@ -157,7 +155,7 @@ public class ABTest_Save : MonoBehaviour
             n = SimpleJSON.JSON.Parse(json);
             // Missing "ads" means a failed or malformed download; defaults are then saved so the
             // player is left unassigned with baseline flags.
-            done = n == null || n["ads"] == null ? false : true;
+            done = n != null && n["ads"] != null;
 
             if (done)
             {
@@ -184,7 +182,7 @@ public class ABTest_Save : MonoBehaviour
 
             string json = www.text;
             n = SimpleJSON.JSON.Parse(json);
-            done = n == null || n["ads"] == null ? false : true;
+            done = n != null && n["ads"] != null;
 
             if (done)
             {

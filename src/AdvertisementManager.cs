@@ -117,9 +117,7 @@ public class AdvertisementManager : MonoBehaviour
 	/// </summary>
 	public bool CheckConnection()
 	{
-		bool check = false;
-		if(IsRewardedLoaded())
-			check = true;
+		bool check = IsRewardedLoaded();
 
 		Debug.Log("ERAAAAAASE MEEEEEEEEEE!!!");
 

@@ -17,7 +17,7 @@ public class EarningTextAnim : MonoBehaviour
 		
 		// This is the integer overload of Random.Range, so the scale is 60 to 74 inclusive.
 		Go.to(transform, 0.4f, new GoTweenConfig()
-			.scale((float)Random.Range(60,75), false)
+			.scale(Random.Range(60,75), false)
 			.localPosition(new Vector2(Random.Range(-95f, -70f), Random.Range(-78f, 26f)), false)
 			.setEaseType(GoEaseType.ElasticOut)
 			.onComplete(OnCompleteShowParticle));

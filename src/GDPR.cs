@@ -136,9 +136,7 @@ public class GDPR : MonoBehaviour
 
         string region = PreciseLocale.GetRegion();
 
-        bool consent = Array.IndexOf(gdpr_zones, region) >= 0;
-
-        return consent;
+        return Array.IndexOf(gdpr_zones, region) >= 0;
     }
 
     #endregion

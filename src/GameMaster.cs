@@ -78,11 +78,9 @@ public class GameMaster : MonoBehaviour
     public bool CheckConnection()
     {
 
-        bool state = false;
-
         bool connectionType = Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork || Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork;
 
-        state = Application.internetReachability != NetworkReachability.NotReachable ? true : false;
+        bool state = Application.internetReachability != NetworkReachability.NotReachable;
 
         return state && connectionType;
     }

@@ -185,18 +185,7 @@ public class LineController : MonoBehaviour
                 GameController._Instance.AddMoney(showLineVar, true);
                 tmpBullet++;
 
-                bool particleCheck = false;
-                if (flame != null)
-                {
-                    if (flame.GetComponent<ParticleSystem>().isPlaying)
-                    {
-                        particleCheck = true;
-                    }
-                    else
-                    {
-                        particleCheck = false;
-                    }
-                }
+                bool particleCheck = flame != null && flame.GetComponent<ParticleSystem>().isPlaying;
 
                 target.Hited(bulletShootAtSameTimeCount, bulletCount, reloadTime, "+" + GameController._Instance.GetNumber(showLineVar.ToString()),
                     lManager.isInView && particleCheck == false);

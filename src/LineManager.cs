@@ -242,9 +242,7 @@ public class LineManager : MonoBehaviour
 				unlockPrice = new BigInteger("800000");
 				break;
 			default:
-				int defaultValue = 0;
-				defaultValue = lineNumber - 4;
-				unlockPrice = (BigInteger)10325000 * Pow((BigInteger)10, defaultValue);
+				unlockPrice = 10325000 * Pow(10, lineNumber - 4);
 				break;
 		}
 	}
@@ -304,8 +302,8 @@ public class LineManager : MonoBehaviour
 	{
 		// Every rate price term scales by 10^lineNumber, so each later line costs ten times more
 		// at the same level.
-		BigInteger multiForPriceBase = 17 * Pow((BigInteger)10, lineNumber);
-		BigInteger diffFromBase = 25 * Pow((BigInteger)10, lineNumber);
+		BigInteger multiForPriceBase = 17 * Pow(10, lineNumber);
+		BigInteger diffFromBase = 25 * Pow(10, lineNumber);
 		BigInteger returnRateValue = 0;
 		ratingButtonLevelTxt.text = "LVL <size=130%>" + "<b>" + GameMaster.levelsInfo[lineNumber].rateLevel;
 		// Price is a sum over levels. The first level gives rateBase*10^n. Each later step adds
@@ -316,8 +314,7 @@ public class LineManager : MonoBehaviour
 			BigInteger tempLevel = (i + 1) - 2 <= 0 ? 0 : (i + 1) - 2;
 			if (i == 0)
 			{
-				BigInteger baseMulti = new BigInteger();
-				baseMulti = Pow((BigInteger)10, lineNumber);
+				BigInteger baseMulti = Pow(10, lineNumber);
 				returnRateValue = rateBase * baseMulti;
 			}
 			else
@@ -354,8 +351,7 @@ public class LineManager : MonoBehaviour
 	{
 
 		BigInteger multiForBase = new BigInteger("50");
-		BigInteger bigTimerBuyPriceBase = new BigInteger();
-		bigTimerBuyPriceBase = Pow((BigInteger)10, lineNumber);
+		BigInteger bigTimerBuyPriceBase = Pow(10, lineNumber);
 		multiForBase = multiForBase * bigTimerBuyPriceBase;
 		BigInteger reloadPriceBase = reloadBase * bigTimerBuyPriceBase;
 		BigInteger returnReloadValue = 0;
@@ -396,8 +392,7 @@ public class LineManager : MonoBehaviour
 	public BigInteger CheckForEarningPrice(int level, bool set = true)
 	{
 		BigInteger multiForBase = new BigInteger("100");
-		BigInteger bigTimerBuyPriceBase = new BigInteger();
-		bigTimerBuyPriceBase = Pow((BigInteger)10, lineNumber);
+		BigInteger bigTimerBuyPriceBase = Pow(10, lineNumber);
 		multiForBase = multiForBase * bigTimerBuyPriceBase;
 		BigInteger earningPriceBase = priceBase * bigTimerBuyPriceBase;
 		BigInteger returnEarningValue = 0;
@@ -580,7 +575,7 @@ public class LineManager : MonoBehaviour
 	/// </summary>
 	public BigInteger GetPerShotEarningValue(int level)
 	{
-		BigInteger earningValueBase = perSecBase * Pow((BigInteger)10, lineNumber);
+		BigInteger earningValueBase = perSecBase * Pow(10, lineNumber);
 		BigInteger returnValue;
 		// Line 0 has a flat +1 per level, because 5*10^0/10 truncates to 0 in integer division.
 		if (lineNumber == 0)
@@ -912,9 +907,8 @@ public class LineManager : MonoBehaviour
 	}
 	public void SetUpgradePanelTexts()
 	{
-		float currentValue = 0;
 		// The panel shows the rate as shots per minute. Example: level 1 gives 60/1.3 ≈ 46.2/min.
-		currentValue = 60 / RateTimeValueForPanel(GameMaster.levelsInfo[lineNumber].rateLevel);
+		float currentValue = 60 / RateTimeValueForPanel(GameMaster.levelsInfo[lineNumber].rateLevel);
 		WindowManager._Instance.rateTxtNow.text = currentValue.ToString("0.0") + "<size=50%>/min";
 
 		currentValue = 60 / RateTimeValueForPanel(GameMaster.levelsInfo[lineNumber].rateLevel + 1);
@@ -985,7 +979,7 @@ public class LineManager : MonoBehaviour
 
 	public BigInteger GetPerShotEarningValueForPanel(int level)
 	{
-		BigInteger earningValueBase = perSecBase * Pow((BigInteger)10, lineNumber);
+		BigInteger earningValueBase = perSecBase * Pow(10, lineNumber);
 		BigInteger returnValue;
 		if (lineNumber == 0)
 			returnValue = perSecBase + (level - 1);
@@ -1027,12 +1021,7 @@ public class LineManager : MonoBehaviour
 
 	public bool IsPrestigeComplete()
 	{
-		bool complete = false;
-		if (GameMaster.prestigeLevel[lineNumber] >= GetMaxPrestige())
-		{
-			complete = true;
-		}
-		return complete;
+		return GameMaster.prestigeLevel[lineNumber] >= GetMaxPrestige();
 	}
 
 	/// <summary>

@@ -156,7 +156,7 @@ public class PowerUpsHandler : MonoBehaviour
         {
             // Whole seconds away times the rate per second. For example, 90.7 s at 5 per second
             // gives 450.
-            timeMoney = (int)Mathf.FloorToInt((float)subTime.TotalSeconds) * LinesCalculator._Instance.earningPerSec; 
+            timeMoney = Mathf.FloorToInt((float)subTime.TotalSeconds) * LinesCalculator._Instance.earningPerSec; 
         }
 
 

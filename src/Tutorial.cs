@@ -69,8 +69,7 @@ public class Tutorial : MonoBehaviour
 	/// </summary>
 	private void ShowFinger (GameObject go)
 	{
-		float scale = 0;
-		scale = go.transform.localScale.x;
+		float scale = go.transform.localScale.x;
 
 		Go.killAllTweensWithTarget(go.transform);
 
