@@ -336,19 +336,19 @@ public class ABTest_3_Save : MonoBehaviour
 
         // One ticket per weight unit of each enabled case, e.g. weights 1 and 3 give a 1/4 and a
         // 3/4 chance.
-        List<string> _sumValues = new List<string>();
+        List<string> tickets = new List<string>();
         foreach (string _caseName in n["ab_tests"].Keys)
         {
             if (_caseName != "DefaultValues" && n["ab_tests"][_caseName][0].AsBool)
             {
                 for (int i = 0; i < n["ab_tests"][_caseName][1].AsInt; i++)
-                    _sumValues.Add(_caseName);
+                    tickets.Add(_caseName);
             }
         }
 
-        if (_sumValues.Count > 0)
+        if (tickets.Count > 0)
         {
-            string drawn = _sumValues[Random.Range(0, _sumValues.Count)];
+            string drawn = tickets[Random.Range(0, tickets.Count)];
             if (drawn == "Reference")
             {
                 SetCaseReference(drawn);

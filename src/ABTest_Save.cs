@@ -233,8 +233,8 @@ public class ABTest_Save : MonoBehaviour
     }
 
     /// <summary>
-    /// Weighted draw: each enabled group adds its weight in tickets to _sumValues, and one ticket
-    /// is picked uniformly.
+    /// Weighted draw: each enabled group adds its weight in tickets, and one ticket is picked
+    /// uniformly.
     /// </summary>
     void SetAllvariables()
     {
@@ -251,10 +251,10 @@ public class ABTest_Save : MonoBehaviour
             return;
         }
 
-        // Invariant: sum equals _sumValues.Count while weights are non-negative; a negative weight
+        // Invariant: sum equals tickets.Count while weights are non-negative; a negative weight
         // lowers sum without removing tickets, which skews the draw.
         int sum = 0;
-        List<int> _sumValues = new List<int>();
+        List<int> tickets = new List<int>();
 
         if (n["ab_tests"]["LevelUp2TimesFaster"][0].AsBool)
         {
@@ -264,7 +264,7 @@ public class ABTest_Save : MonoBehaviour
             if (levelUpFaster_cohort > 0)
             {
                 for (int i = 0; i < levelUpFaster_cohort; i++)
-                    _sumValues.Add(0);
+                    tickets.Add(0);
             }
         }
 
@@ -276,7 +276,7 @@ public class ABTest_Save : MonoBehaviour
             if (ponctualLevelup_cohort > 0)
             {
                 for (int i = 0; i < ponctualLevelup_cohort; i++)
-                    _sumValues.Add(1);
+                    tickets.Add(1);
             }
         }
 
@@ -288,7 +288,7 @@ public class ABTest_Save : MonoBehaviour
             if (passive15min_cohort > 0)
             {
                 for (int i = 0; i < passive15min_cohort; i++)
-                    _sumValues.Add(2);
+                    tickets.Add(2);
             }
         }
 
@@ -300,7 +300,7 @@ public class ABTest_Save : MonoBehaviour
             if (oneUpgradeButton_cohort > 0)
             {
                 for (int i = 0; i < oneUpgradeButton_cohort; i++)
-                    _sumValues.Add(3);
+                    tickets.Add(3);
             }
         }
 
@@ -312,7 +312,7 @@ public class ABTest_Save : MonoBehaviour
             if (noReload_cohort > 0)
             {
                 for (int i = 0; i < noReload_cohort; i++)
-                    _sumValues.Add(4);
+                    tickets.Add(4);
             }
         }
 
@@ -324,7 +324,7 @@ public class ABTest_Save : MonoBehaviour
             if (instantRV_cohort > 0)
             {
                 for (int i = 0; i < instantRV_cohort; i++)
-                    _sumValues.Add(5);
+                    tickets.Add(5);
             }
         }
 
@@ -336,7 +336,7 @@ public class ABTest_Save : MonoBehaviour
             if (gunsOrder_cohort > 0)
             {
                 for (int i = 0; i < gunsOrder_cohort; i++)
-                    _sumValues.Add(6);
+                    tickets.Add(6);
             }
         }
 
@@ -348,7 +348,7 @@ public class ABTest_Save : MonoBehaviour
             if (all_cohort > 0)
             {
                 for (int i = 0; i < all_cohort; i++)
-                    _sumValues.Add(7);
+                    tickets.Add(7);
             }
         }
 
@@ -360,7 +360,7 @@ public class ABTest_Save : MonoBehaviour
             if (ref_cohort > 0)
             {
                 for (int i = 0; i < ref_cohort; i++)
-                    _sumValues.Add(8);
+                    tickets.Add(8);
             }
         }
 
@@ -369,9 +369,9 @@ public class ABTest_Save : MonoBehaviour
         // with chance 3/5. With no enabled groups the player stays at defaults.
         if (sum > 0)
         {
-            int no = Random.Range(0, sum);
+            int ticket = Random.Range(0, sum);
 
-            switch (_sumValues[no])
+            switch (tickets[ticket])
             {
                 case 0:
                     LevelUp2TimesFaster = true;
@@ -401,28 +401,28 @@ public class ABTest_Save : MonoBehaviour
                     IsGunOrder = true;
                     // The ticket list is reused for a second weighted draw between the two gun
                     // orders.
-                    _sumValues.Clear();
+                    tickets.Clear();
 
                     int firstsum = n["ab_tests"]["GunsOrder"]["1st_Order"][0].AsInt;
                     for (int i = 0; i < firstsum; i++)
                     {
-                        _sumValues.Add(0);
+                        tickets.Add(0);
                     }
 
                     int secondsum = n["ab_tests"]["GunsOrder"]["2nd_Order"][0].AsInt;
                     for (int i = 0; i < secondsum; i++)
                     {
-                        _sumValues.Add(1);
+                        tickets.Add(1);
                     }
 
                     int gunOrder_sum = firstsum + secondsum;
 
-                    int _no = Random.Range(0, gunOrder_sum);
+                    int orderTicket = Random.Range(0, gunOrder_sum);
 
                     // The bounds check guards against the sub-weights summing to zero, where Range
                     // returns 0 on an empty list; such a value falls to default and GunsOrder
                     // stays 0.
-                    switch (_no >= 0 && _no < _sumValues.Count ? _sumValues[_no] : -1)
+                    switch (orderTicket >= 0 && orderTicket < tickets.Count ? tickets[orderTicket] : -1)
                     {
                         case 0:
                             GunsOrder = 1;

@@ -20,8 +20,8 @@ public class AdvertisementManager : MonoBehaviour
 	float counter;
 	float interstitialCheck;
 	float buttonsCheck;
-	DateTime tmpInterTime = new DateTime();
-	DateTime tmpPowerUpsStartTime;
+	DateTime adStartTime = new DateTime();
+	DateTime powerUpsStartTimeAtAd;
 	bool interstitialIsReady = false;
 	private string[] _interstitialAdUnits = new string[] { "YOUR_INTERSTITIAL_AD_UNIT_ID" };
 	private string[] _rewardedVideoAdUnits = new string[] { "YOUR_REWARDED_VIDEO_AD_UNIT_ID" };
@@ -147,7 +147,7 @@ public class AdvertisementManager : MonoBehaviour
 
 		interstitialCheck = GPJSON._Instance.time_interval_after_rewarded_video;
 		Time.timeScale = 0;
-		InterstetialTimeManage(true);
+		InterstitialTimeManage(true);
 		ShowRewardedVideo();
 	}
 
@@ -230,7 +230,7 @@ public class AdvertisementManager : MonoBehaviour
 		// Every ad outcome (reward, close, failure, dismiss, not ready) resets the time scale to
 		// 1.
 		Time.timeScale = 1;
-		InterstetialTimeManage(false);
+		InterstitialTimeManage(false);
 	}
 	#endregion
 
@@ -246,11 +246,11 @@ public class AdvertisementManager : MonoBehaviour
 
 		interstitialCheck = GPJSON._Instance.frequency;
 		Time.timeScale = 0;
-		InterstetialTimeManage(true);
+		InterstitialTimeManage(true);
 		if(!SDKBundleManager.Instance.adsManager.ShowInterstitial(_interstitialAdUnits [ 0 ]))
 		{
 			Time.timeScale = 1;
-			InterstetialTimeManage(false);
+			InterstitialTimeManage(false);
 		}
 	}
 
@@ -259,15 +259,15 @@ public class AdvertisementManager : MonoBehaviour
 	/// the time the ad took, so the ad does not eat into them. A power-up that the ad's reward
 	/// started meanwhile has a new start time and is not moved.
 	/// </summary>
-	private void InterstetialTimeManage(bool start)
+	private void InterstitialTimeManage(bool start)
 	{
 		if(start)
 		{
-			tmpInterTime = DateTime.Now;
-			tmpPowerUpsStartTime = PowerUpsHandler._Instance.powerUpsStartTime;
+			adStartTime = DateTime.Now;
+			powerUpsStartTimeAtAd = PowerUpsHandler._Instance.powerUpsStartTime;
 		}
-		else if(PowerUpsHandler._Instance.inInterstitial && PowerUpsHandler._Instance.powerUpsStartTime == tmpPowerUpsStartTime)
-			PowerUpsHandler._Instance.powerUpsStartTime += DateTime.Now - tmpInterTime;
+		else if(PowerUpsHandler._Instance.inInterstitial && PowerUpsHandler._Instance.powerUpsStartTime == powerUpsStartTimeAtAd)
+			PowerUpsHandler._Instance.powerUpsStartTime += DateTime.Now - adStartTime;
 
 		PowerUpsHandler._Instance.inInterstitial = start;
 	}
@@ -286,7 +286,7 @@ public class AdvertisementManager : MonoBehaviour
 		{
 			IsPreloadingRewardedVideo = true;
 			Time.timeScale = 1;
-			InterstetialTimeManage(false);
+			InterstitialTimeManage(false);
 		}
 	}
 
@@ -298,7 +298,7 @@ public class AdvertisementManager : MonoBehaviour
 		Debug.Log("OnInterstitialDismissedEvent: " + adUnitId);
 		
 		Time.timeScale = 1;
-		InterstetialTimeManage(false);
+		InterstitialTimeManage(false);
 	}
 
 	void OnInterstitialLoadedEvent(string adUnitId)
@@ -324,14 +324,14 @@ public class AdvertisementManager : MonoBehaviour
 	{
 		Debug.Log("OnRewardedVideoClosedEvent: " + adUnitId);
 		Time.timeScale = 1;
-		InterstetialTimeManage(false);
+		InterstitialTimeManage(false);
 	}
 
 	void OnRewardedVideoFailedEvent(string adUnitId, string error)
 	{
 		Debug.Log("\n\n\nRewardError: " + error + "\n\n\n");
 		Time.timeScale = 1;
-		InterstetialTimeManage(false);
+		InterstitialTimeManage(false);
 	}
 
 	void OnRewardedVideoLoadedEvent(string adUnitId)

@@ -8,7 +8,7 @@ using DG.Tweening;
 public class LineController : MonoBehaviour
 {
     public int bulletCount;
-    int tmpBullet;
+    int bulletsShot;
     public float tmpRate;
 
     [Header("Game Objects")]
@@ -172,24 +172,24 @@ public class LineController : MonoBehaviour
 
             if (!reloading)
             {
-                int mtpr = 1;
+                int targetMultiplier = 1;
                 if (target.frontTarget.GetComponent<TargetObject>() != null)
                 {
-                    mtpr = target.frontTarget.GetComponent<TargetObject>().multiplier;
+                    targetMultiplier = target.frontTarget.GetComponent<TargetObject>().multiplier;
                 }
 
                 // Earnings per shot are prestige x target multiplier x bullets per shot x earning
                 // x both global coefficients. prestigeLevel must hold a key for this line number.
-                BigInteger totalMtplr = (GameMaster.prestigeLevel[lManager.lineNumber] * mtpr * bulletShootAtSameTimeCount);
-                BigInteger showLineVar = totalMtplr * earning * LinesCalculator._Instance.coeficient * LinesCalculator._Instance.nukeCoeficient;
+                BigInteger totalMultiplier = (GameMaster.prestigeLevel[lManager.lineNumber] * targetMultiplier * bulletShootAtSameTimeCount);
+                BigInteger showLineVar = totalMultiplier * earning * LinesCalculator._Instance.coeficient * LinesCalculator._Instance.nukeCoeficient;
                 GameController._Instance.AddMoney(showLineVar, true);
-                tmpBullet++;
+                bulletsShot++;
 
                 bool particleCheck = flame != null && flame.GetComponent<ParticleSystem>().isPlaying;
 
                 target.Hited(bulletShootAtSameTimeCount, bulletCount, reloadTime, "+" + GameController._Instance.GetNumber(showLineVar.ToString()),
                     lManager.isInView && particleCheck == false);
-                if (tmpBullet >= bulletCount)
+                if (bulletsShot >= bulletCount)
                 {
 
                     // In these test variants the magazine refills at once with no reload bar.
@@ -269,7 +269,7 @@ public class LineController : MonoBehaviour
     {
         reloading = false;
         reloadHolder.SetActive(false);
-        tmpBullet = 0;
+        bulletsShot = 0;
         tmpRate = 0;
 
     }

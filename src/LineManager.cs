@@ -351,9 +351,9 @@ public class LineManager : MonoBehaviour
 	{
 
 		BigInteger multiForBase = new BigInteger("50");
-		BigInteger bigTimerBuyPriceBase = Pow(10, lineNumber);
-		multiForBase = multiForBase * bigTimerBuyPriceBase;
-		BigInteger reloadPriceBase = reloadBase * bigTimerBuyPriceBase;
+		BigInteger lineScale = Pow(10, lineNumber);
+		multiForBase = multiForBase * lineScale;
+		BigInteger reloadPriceBase = reloadBase * lineScale;
 		BigInteger returnReloadValue = 0;
 		reloadingButtonLevelTxt.text = "LVL <size=130%>" + "<b>" + GameMaster.levelsInfo[lineNumber].reloadLevel;
 		for (int i = 0; i < level; i++)
@@ -392,9 +392,9 @@ public class LineManager : MonoBehaviour
 	public BigInteger CheckForEarningPrice(int level, bool set = true)
 	{
 		BigInteger multiForBase = new BigInteger("100");
-		BigInteger bigTimerBuyPriceBase = Pow(10, lineNumber);
-		multiForBase = multiForBase * bigTimerBuyPriceBase;
-		BigInteger earningPriceBase = priceBase * bigTimerBuyPriceBase;
+		BigInteger lineScale = Pow(10, lineNumber);
+		multiForBase = multiForBase * lineScale;
+		BigInteger earningPriceBase = priceBase * lineScale;
 		BigInteger returnEarningValue = 0;
 
 

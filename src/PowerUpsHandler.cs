@@ -275,23 +275,23 @@ public class PowerUpsHandler : MonoBehaviour
         if (isNoReload || isDoubleNoReload)
         {
             System.TimeSpan noReloadTime = new System.TimeSpan(0, 0, 0);
-            float timePercent = 0;
+            float fullSeconds = 0;
             if (isNoReload)
             {
                 // The double variant lasts three times as long: 1 minute against 3. The second
                 // argument sets the bar's full length in seconds.
                 noReloadTime = new System.TimeSpan(0, 1, 0);
-                timePercent = 60f;
+                fullSeconds = 60f;
             }
             else
             {
                 noReloadTime = new System.TimeSpan(0, 3, 0);
-                timePercent = 180f;
+                fullSeconds = 180f;
             }
             noReloadTime -= current - powerUpsStartTime;
             if (noReloadTime.TotalSeconds >= 0)
             {
-                noReloadShowTime.SetTime(noReloadTime, timePercent);
+                noReloadShowTime.SetTime(noReloadTime, fullSeconds);
             }
             else
             {
@@ -309,21 +309,21 @@ public class PowerUpsHandler : MonoBehaviour
         if (isAllShot || isDoubleAllShot)
         {
             System.TimeSpan allShotTime = new System.TimeSpan(0, 0, 0);
-            float timePercent = 0;
+            float fullSeconds = 0;
             if (isAllShot)
             {
                 allShotTime = new System.TimeSpan(0, 1, 0);
-                timePercent = 60f;
+                fullSeconds = 60f;
             }
             else
             {
                 allShotTime = new System.TimeSpan(0, 3, 0);
-                timePercent = 180f;
+                fullSeconds = 180f;
             }
             allShotTime -= current - powerUpsStartTime;
             if (allShotTime.TotalSeconds >= 0)
             {
-                allShotShowTime.SetTime(allShotTime, timePercent);
+                allShotShowTime.SetTime(allShotTime, fullSeconds);
             }
             else
             {
@@ -338,23 +338,23 @@ public class PowerUpsHandler : MonoBehaviour
 
         if (isNucleared || isDoubleNucleared)
         {
-            System.TimeSpan nucleredTime = new System.TimeSpan(0, 0, 0);
-            float timePercent = 0;
+            System.TimeSpan nuclearTime = new System.TimeSpan(0, 0, 0);
+            float fullSeconds = 0;
             if (isNucleared)
             {
                 // Nuclear lasts 10 s, or 30 s for the double variant.
-                nucleredTime = new System.TimeSpan(0, 0, 10);
-                timePercent = 10f;
+                nuclearTime = new System.TimeSpan(0, 0, 10);
+                fullSeconds = 10f;
             }
             else
             {
-                nucleredTime = new System.TimeSpan(0, 0, 30);
-                timePercent = 30f;
+                nuclearTime = new System.TimeSpan(0, 0, 30);
+                fullSeconds = 30f;
             }
-            nucleredTime -= current - powerUpsStartTime;
-            if (nucleredTime.TotalSeconds >= 0)
+            nuclearTime -= current - powerUpsStartTime;
+            if (nuclearTime.TotalSeconds >= 0)
             {
-                nuclearShowTime.SetTime(nucleredTime, timePercent);
+                nuclearShowTime.SetTime(nuclearTime, fullSeconds);
             }
             else
             {
@@ -591,7 +591,7 @@ public class PowerUpsHandler : MonoBehaviour
 	/// Hands out the pending offer once: its flag is cleared, and powerNumber remembers it for
 	/// ShowPowerUpButton. The order decides which offer wins if several are pending.
 	/// </summary>
-	public Sprite CheckTargetSprite(TargetObject to = null)
+	public Sprite CheckTargetSprite(TargetObject target = null)
 	{
 		if (preFurry) 
 		{
@@ -629,10 +629,10 @@ public class PowerUpsHandler : MonoBehaviour
 		}
 
 		// With no pending offer and no target given, the default sprite is returned.
-		if (to == null)
+		if (target == null)
 			return defaultSprite;
 
-		return to.mainSprite;
+		return target.mainSprite;
 	}
 
 	public void ShowPowerUpButton()
@@ -654,10 +654,10 @@ public class PowerUpsHandler : MonoBehaviour
         // LevelUp is called twice, so any side effects it has happen twice.
         BigInteger bonusMoney = GameController._Instance.LevelUp() * 2;
         // Displayed amount: 3× level reward. The amount added is 2×.
-        BigInteger ggWithoutDoubleIncome = GameController._Instance.LevelUp() * 3;
+        BigInteger giftWithoutDoubleIncome = GameController._Instance.LevelUp() * 3;
         GameController._Instance.AddMoney(bonusMoney);
         WindowManager._Instance.CloseGiftPanel();
-        WindowManager._Instance.ShowRVBonus(GameController._Instance.GetNumber(ggWithoutDoubleIncome.ToString()), "Bonus Earning");
+        WindowManager._Instance.ShowRVBonus(GameController._Instance.GetNumber(giftWithoutDoubleIncome.ToString()), "Bonus Earning");
     }
     public void StartDoubleCoin(bool set = true)
     {

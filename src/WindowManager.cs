@@ -441,8 +441,8 @@ public class WindowManager : MonoBehaviour
 	{
 		if (PlayerPrefs.GetInt("agreed_gdpr", 0) == 1) return false;
 
-		var r = PreciseLocale.GetRegion();
-		return Array.IndexOf(gdpr_zones, r) >= 0;
+		var region = PreciseLocale.GetRegion();
+		return Array.IndexOf(gdpr_zones, region) >= 0;
 	}
 
 	/// <summary>
